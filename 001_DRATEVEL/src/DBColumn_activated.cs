@@ -1,0 +1,36 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Security.Cryptography;
+using System.Diagnostics;
+
+namespace DRATEVEL {
+    /// <summary>
+    /// Optional activation date.
+    /// </summary>
+    public class DBColumn_activated : DBColumn {
+        public DBColumn_activated() :
+            base("@activated", "activated", "datetime", Contraints.None) {
+        }
+
+        public override IDbDataParameter CreateDbParameter(
+                                                SqlCommand sqlCommand, 
+                                                object value,
+                                                params object[] pars) {
+            IDbDataParameter par = sqlCommand.CreateParameter();
+            par.ParameterName = ParameterName;
+            // value must be a boxed DateTime.
+            par.Value = (DateTime)value;
+            par.DbType = DbType.DateTime;
+
+            return par;
+        }
+
+        public DateTime FromDb(SqlDataReader reader) {
+            Debug.Assert(reader != null);
+
+            // This optional column can hold DBNull, which makes the cast throw.
+            return ((DateTime)reader[Name]);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
+
+namespace DRATEVEL {
+    /// <summary>
+    /// Optional free text, stored unencrypted.
+    /// </summary>
+    public class DBColumn_description : DBColumn {
+        public DBColumn_description() :
+            base("@description", "description", "text", Contraints.None) {
+        }
+
+        public override IDbDataParameter CreateDbParameter(
+                                            SqlCommand sqlCommand, 
+                                            object value, 
+                                            params object[] pars) {
+            IDbDataParameter par = sqlCommand.CreateParameter();
+            par.ParameterName = ParameterName;
+            // A null string gives a parameter whose value is null.
+            par.Value = (string)value;
+            par.DbType = DbType.String;
+
+            return par;
+        }
+
+        public string FromDb(SqlDataReader reader) {
+            Debug.Assert(reader != null);
+
+            // ToString turns a DBNull into an empty string, so a null column reads back as empty.
+            return reader[Name].ToString();
+        }
+    }
+}

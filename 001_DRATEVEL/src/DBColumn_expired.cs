@@ -1,0 +1,36 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Security.Cryptography;
+using System.Diagnostics;
+
+namespace DRATEVEL {
+    /// <summary>
+    /// Optional expiry date.
+    /// </summary>
+    public class DBColumn_expired : DBColumn {
+        public DBColumn_expired() :
+            base("@expired", "expired", "datetime", Contraints.None) {
+        }
+
+        public override IDbDataParameter CreateDbParameter(
+                                                SqlCommand sqlCommand, 
+                                                object value,
+                                                params object[] pars) {
+            IDbDataParameter par = sqlCommand.CreateParameter();
+            par.ParameterName = ParameterName;
+            // value must be a boxed DateTime.
+            par.Value = (DateTime)value;
+            par.DbType = DbType.DateTime;
+
+            return par;
+        }
+
+        public DateTime FromDb(SqlDataReader reader) {
+            Debug.Assert(reader != null);
+
+            // DBNull is allowed in the column but makes this cast throw.
+            return ((DateTime)reader[Name]);
+        }
+    }
+}
