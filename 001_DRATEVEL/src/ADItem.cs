@@ -285,7 +285,9 @@ namespace DRATEVEL
 				using (DirectoryEntry adEntry = new DirectoryEntry(LDAPPath))
 				{
 					string defaultNamingContext = adEntry.Properties["defaultNamingContext"][0].ToString();
-					DirectoryEntry adEntry2 = new DirectoryEntry(LDAPPath.Replace("RootDSE", defaultNamingContext));
+					// As for WinNT, the root folder is kept in the ListView's Tag and loads the
+					// whole tree below it.
+					listView.Tag = new ADFolder(Dratevel, LDAPPath.Replace("RootDSE", defaultNamingContext), listView, ProviderType.LDAP, viewAdvancedFeatures);
 				}
 			}
 		}

@@ -313,10 +313,8 @@ namespace DRATEVEL
 		{
 			if (ActiveCard == null) 
 				throw new SNException(SNException.Modules.ActiveDirectory, SNException.ErrorCodes.NoCardIsAssignedToUser);
-            if (!(ActiveCard is ActiveMTPCard))
+            if (!(ActiveCard is ActiveMTPCardWithoutGina))
                 throw new SNException(SNException.Modules.ActiveDirectory, SNException.ErrorCodes.AssignedCardIsNotMTP);
-			// Checks for ActiveMTPCard but passes the card through `as ActiveMTPCardWithoutGina`,
-			// so a card of another MTP type is passed as null.
 			Dratevel.ActiveCardsManager.SetNewPassword(ActiveCard as ActiveMTPCardWithoutGina, this);
 		}
 
@@ -501,12 +499,12 @@ namespace DRATEVEL
 				IADsUser user = (IADsUser)adEntry.NativeObject;
 				ADS_USER_FLAG newFlags = (ADS_USER_FLAG)user.Get("userFlags");
 				
-				// Setting the flag stops the user from changing the password, so canChange=true
-				// ends up setting "cannot change".
+				// Setting the flag stops the user from changing the password, so it is cleared
+				// when changes are allowed.
 				if (canChange)
-					newFlags |= ADS_USER_FLAG.ADS_UF_PASSWD_CANT_CHANGE;
-				else
 					newFlags &= ~ADS_USER_FLAG.ADS_UF_PASSWD_CANT_CHANGE;
+				else
+					newFlags |= ADS_USER_FLAG.ADS_UF_PASSWD_CANT_CHANGE;
 				user.Put("userFlags", newFlags);
 				
 				user.SetInfo();

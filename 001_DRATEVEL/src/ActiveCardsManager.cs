@@ -455,7 +455,7 @@ namespace DRATEVEL
 
         public ActiveCard ActivateCard(ADUser user, Card card)
         {
-            if (card.Status != Card.CardStatus.Taken && card.Status != Card.CardStatus.Assigned) 
+            if (card.Status != Card.CardStatus.Imported && card.Status != Card.CardStatus.Assigned) 
                 throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.CardIsNotAvailable);
 
             // A user without an assigned security group gets no active card, and the card is not

@@ -33,7 +33,7 @@ namespace DRATEVEL
             DBHiddenUsers = Dratevel.DBTables.HiddenUsers.Select();
             HiddenUsers.Clear();
             ADUser user;
-            foreach (SNTableRecord record in DBHiddenUsers)
+            foreach (SNTableRecord record in DBHiddenUsers.ToArray())
             {
                 // A stored SID that no longer resolves to an LDAP user has its row deleted while
                 // the load runs.
@@ -41,8 +41,7 @@ namespace DRATEVEL
                 if (user == null)
                 {
                     record.Delete();
-                    // This removes from the collection that the foreach is enumerating, which only
-                    // works if SNDataCollection tolerates changes during iteration.
+                    // The foreach walks a copy, so the row can leave the collection here.
                     DBHiddenUsers.Remove(record);
                 }
                 else

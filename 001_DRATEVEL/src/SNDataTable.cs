@@ -153,6 +153,11 @@ namespace DRATEVEL
 			return rs;
 		}
 
+		public SNDataCollection Select()
+		{
+			return Select(null, null, null);
+		}
+
 		public SNDataCollection Select(string condition)
 		{
 			return Select(null, null, condition);

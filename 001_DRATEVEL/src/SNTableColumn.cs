@@ -108,6 +108,11 @@ namespace DRATEVEL
 			}
 		}
 
+		public SNTableColumn(SNDataTable owner, string name, Type columnType)
+			: this(owner, name, columnType, null)
+		{
+		}
+
 		public SNTableColumn(SNDataTable owner, string name, Type columnType, object constraint)
 		{
 			Name = name;

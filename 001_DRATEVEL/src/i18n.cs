@@ -247,19 +247,15 @@ namespace DRATEVEL
 			// The languages list is built once. Files added to the folder later are not noticed.
 			string[] _fileNames = Directory.GetFiles(_languagesFolder, "*.xml");
 			CultureInfo _culture;
-			int _slash, _dot;
 
 			foreach (string _fileName in _fileNames)
 			{
 				_culture = null;
 				try
 				{
-					// The culture name is the file name between the last backslash and the last
-					// dot, for example "Languages\de.xml" gives "de". Names that are not cultures
-					// are skipped.
-					_slash = _fileName.LastIndexOf('\\', _fileName.Length - 1);
-					_dot = _fileName.LastIndexOf('.', _fileName.Length - 1);
-					_culture = new CultureInfo(_fileName.Substring(_slash + 1, _dot - _slash - 1));
+					// The culture name is the file name without folder and extension, for example
+					// "Languages/de.xml" gives "de". Names that are not cultures are skipped.
+					_culture = new CultureInfo(Path.GetFileNameWithoutExtension(_fileName));
 				}
 				catch
 				{

@@ -1,0 +1,66 @@
+using System.Drawing;
+using DRATEVEL;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class PrintingTests
+	{
+		private static void SetFont(PrintTemplate_Font font, int height)
+		{
+			font.FontName = "DejaVu Sans";
+			font.Size = new Size(height, height);
+			font.Color = Color.Black;
+		}
+
+		[Fact]
+		public void ACardIsRenderedWithASavedAndLoadedTemplate()
+		{
+			using (TestFolder folder = new TestFolder())
+			{
+				PrintTemplate template = new PrintTemplate();
+				template.Name = "card";
+				template.BackgroundFilename = "background.png";
+				PrintTemplate_Matrix matrix = template.CreateMatrix();
+				matrix.Position = new Point(20, 60);
+				matrix.CharsOffset = new Point(16, 16);
+				SetFont(matrix.Font, 14);
+				PrintTemplate_CardIdText idText = template.CreateCardIdText();
+				idText.Position = new Point(20, 10);
+				SetFont(idText.Font, 20);
+				PrintTemplate_CardId id = template.CreateCardId();
+				id.Position = new Point(80, 10);
+				SetFont(id.Font, 20);
+				SetFont(template.CreateSecureCodeText().Font, 20);
+				SetFont(template.CreateSecureCode().Font, 20);
+				template.Save(null);
+
+				PrintTemplate loaded = new PrintTemplate("card.xml");
+				Assert.Equal("card", loaded.Name);
+				Assert.Equal(new Point(16, 16), loaded.Matrixes[0].CharsOffset);
+				Assert.Equal(new Point(80, 10), loaded.CardIds[0].Position);
+				Assert.Single(loaded.SecureCodes);
+
+				Bitmap bitmap = new Bitmap(400, 260);
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					loaded.Render(CardsTests.NewCard(folder.Dratevel, 42), g, new Rectangle(0, 0, 400, 260));
+				}
+				int inked = 0;
+				for (int x = 0; x < 400; x++)
+				{
+					for (int y = 0; y < 260; y++)
+					{
+						if (bitmap.GetPixel(x, y).R < 128)
+						{
+							inked++;
+						}
+					}
+				}
+				// The grid of 242 characters fills far more of the card than the two labels.
+				Assert.True(inked > 2000, inked.ToString());
+			}
+		}
+	}
+}
