@@ -9,33 +9,50 @@ using Xunit;
 namespace Security.Tests
 {
 	/// <summary>
-	/// A fresh folder holding the shipped config.xml and directory.xml, made the current one. The
-	/// database is set up as the administrator's program does on its first run.
+	/// A fresh folder holding the shipped config.xml and directory.xml, or with programs the whole
+	/// output folder bin/, made the current one. The database is set up as the administrator's
+	/// program does on its first run.
 	/// </summary>
-	internal sealed class TestFolder : IDisposable
+	internal class TestFolder : IDisposable
 	{
 		private readonly string _previous = Directory.GetCurrentDirectory();
+
+		/// <summary>
+		/// The output folder the library, the programs and the stand-ins build into.
+		/// </summary>
+		public static readonly string Output = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "bin"));
 
 		public string Path { get; private set; }
 
 		public SNAPI Dratevel { get; private set; }
 
-		public TestFolder()
+		public TestFolder() : this(false)
+		{
+		}
+
+		public TestFolder(bool withPrograms)
 		{
 			Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "security-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path);
-			string output = AppDomain.CurrentDomain.BaseDirectory;
-			foreach (string file in new[] { "config.xml", "directory.xml" })
+			Directory.CreateDirectory(System.IO.Path.Combine(Path, "Languages"));
+			foreach (string file in withPrograms ? Directory.GetFiles(Output, "*", SearchOption.AllDirectories) : new[] { "config.xml", "directory.xml" })
 			{
-				File.Copy(System.IO.Path.Combine(output, file), System.IO.Path.Combine(Path, file));
+				File.Copy(System.IO.Path.Combine(Output, file), System.IO.Path.Combine(Path, file.Substring(withPrograms ? Output.Length + 1 : 0)));
 			}
-			Directory.SetCurrentDirectory(Path);
+			Enter();
 			ADItem.DefaultProvider = ADItem.ProviderType.WinNT;
 			Dratevel = Open();
 			Dratevel.DBTables.ChangeDBConnectionSettings(Environment.MachineName, "SQLEXPRESS");
 			Dratevel.DBTables.CreateDBTables();
 			Dratevel.Configuration.Save();
 			Dratevel.ReInitData();
+		}
+
+		/// <summary>
+		/// Makes this folder the current one.
+		/// </summary>
+		public void Enter()
+		{
+			Directory.SetCurrentDirectory(Path);
 		}
 
 		/// <summary>
@@ -47,7 +64,7 @@ namespace Security.Tests
 			return new SNAPI("config.xml");
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			Directory.SetCurrentDirectory(_previous);
 			Directory.Delete(Path, true);

@@ -230,6 +230,11 @@ namespace DRATEVEL
 			return null;
 		}
 
+		public static ADUser GetUser(SNAPI Dratevel, byte []SID)
+		{
+			return GetUser(Dratevel, SID, DefaultProvider, false);
+		}
+
 		public static void ClearUsers()
 		{
 			if (_users != null)

@@ -262,6 +262,8 @@ namespace DRATEVEL
                         if (record["id_card"].ToInt() == activeCard.IdCard)
                         {
                             record["current_starting_point"].Value = (activeCard as ActiveMTPCard).CurrentStartingPoint;
+                            record["starting_positions"].Value = (activeCard as ActiveMTPCard).StartingPositions;
+                            record["passwordChanged"].Value = (activeCard as ActiveMTPCard).PasswordChanged;
                             record.Save();
                         }
                     }

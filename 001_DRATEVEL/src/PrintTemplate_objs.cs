@@ -568,7 +568,8 @@ namespace DRATEVEL
     }
 
     /// <summary>
-    /// Card whose password does not depend on a grid challenge.
+    /// MTP card used through the logon client: the password read at a challenged cell stays until
+    /// it is older than the group's MaxPasswordAge days.
     /// </summary>
     public class ActiveMTPCard : ActiveCardWithGina
     {
@@ -586,9 +587,12 @@ namespace DRATEVEL
             set { _passwordChanged = value; }
         }
 
+        /// <summary>
+        /// The password read at CurrentStartingPoint (cell = row × columns + column).
+        /// </summary>
         public string GetPassword()
         {
-            return "";
+            return GetPassword(CurrentStartingPoint % CurrentCard.Matrix.Columns, CurrentStartingPoint / CurrentCard.Matrix.Columns);
         }
 
         public ActiveMTPCard(string readingMethod, string securePhrase, int logins, string startingPositions, int currentStartingPoint, DateTime passwordChanged) : base(readingMethod, securePhrase, logins, startingPositions)
@@ -608,9 +612,28 @@ namespace DRATEVEL
             string currentPassword = GetPassword();
             user.SetPassword(currentPassword);
         }
+        /// <summary>
+        /// Picks a new cell and sets the user's password to it when no password was set yet or it
+        /// is older than MaxPasswordAge days; otherwise gives the stored cell back.
+        /// </summary>
         public override void ChangePassword(SNAPI Dratevel, ADUser user, ref int column, ref int row)
         {
-            throw new Exception("The method or operation is not implemented.");
+            if (ShouldExpire())
+            {
+                Dratevel.CardsManager.ExpireCard(CurrentCard);
+            }
+            if (PasswordChanged == Database.NullDateTime() || PasswordChanged.AddDays((SecurityGrp as SecurityGroupMTP).MaxPasswordAge) < DateTime.Now)
+            {
+                GetChallenge(ref column, ref row);
+                CurrentStartingPoint = row * CurrentCard.Matrix.Columns + column;
+                PasswordChanged = DateTime.Now;
+                user.SetPassword(GetPassword());
+            }
+            else
+            {
+                column = CurrentStartingPoint % CurrentCard.Matrix.Columns;
+                row = CurrentStartingPoint / CurrentCard.Matrix.Columns;
+            }
         }
         public override bool IsValid()
         {

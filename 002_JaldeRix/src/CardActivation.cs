@@ -36,12 +36,12 @@ namespace JaldeRix
 					ADUser user = ADUser.GetUser(this.Dratevel, this.Username);
 					if (user == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.UserNotFound);
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.UserNotFound);
 					}
 
 					if (user.AssignedSecurityGroup == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.UserWithoutSecurityGroup); // inform the admin
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.UserIsNotUsingDratevel); // inform the admin
 					}
 					
 					result["Result"] = (int)Result.OK;
@@ -120,12 +120,12 @@ namespace JaldeRix
 					Card card = this.Dratevel.CardsManager.GetCard(card_id);
 					if (card == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.CardCached);
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.CardNotFound);
 					}
 
-					if (card.Status != Card.CardStatus.Available)
+					if (card.Status != Card.CardStatus.Imported)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.CardNotAvailable);
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.CardIsNotAvailable);
 					}
 
 					AddCardToHashtable(card, result);
@@ -157,18 +157,18 @@ namespace JaldeRix
 					ADUser user = ADUser.GetUser(Dratevel, Username);
 					if (user == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.UserNotFound);
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.UserNotFound);
 					}
 
 					if (user.AssignedSecurityGroup == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.UserWithoutSecurityGroup); // inform the admin
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.UserIsNotUsingDratevel); // inform the admin
 					}
 
 					Card card = this.Dratevel.CardsManager.GetCard(card_id);
 					if (card == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.CardInvalid); // a card was deleted from storage or is invalid
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.CardWithThisIDNotExists); // a card was deleted from storage or is invalid
 					}
 
 					user.ActivateCard(card, readingMethod);
@@ -202,7 +202,7 @@ namespace JaldeRix
 					ADUser user = ADUser.GetUser(Dratevel, Username);
 					if (user == null)
 					{
-						throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.UserNotFound);
+						throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.UserNotFound);
 					}
 					
 					string[] positions = readingMethod.Split(':');
@@ -254,7 +254,7 @@ namespace JaldeRix
 						{
 							if (readingMethod == sample)
 							{
-								throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.SecurityGroupForbidsReadingMethod);
+								throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.ChosenReadingMethodIsTooSimple);
 							}
 						}
 
@@ -264,7 +264,7 @@ namespace JaldeRix
 							{
 								if (!fixedLeft || !fixedRight)
 								{
-									throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.SecurityGroupForbidsReadingMethod);
+									throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.ChosenReadingMethodIsTooSimple);
 									
 								}
 							}
@@ -276,7 +276,7 @@ namespace JaldeRix
 						DRATEVEL.Debug.Write("Checking DifficultReadingMethodEnabled");
 						if (maxLeftDiff > 0 || maxRightDiff > 0)
 						{
-							throw new SNException(SNException.Modules.CardActivation, SNException.ErrorCodes.SecurityGroupForbidsDifficultReadingMethod);
+							throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.ChosenReadingMethodIsTooComplex);
 						}
 					}
 				}

@@ -141,10 +141,10 @@ namespace JaldeRix
 				ParseUsername(username);
 				try
 				{
-					result["Result"] = ResultCode.Ok;
+					result["Result"] = (int)Result.OK;
 					DRATEVEL.ADUser user = DRATEVEL.ADUser.GetUser(this.Dratevel, this.Username);
 					if(user == null)
-						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.ServiceServer, DRATEVEL.SNException.ErrorCodes.UserNotFound);
+						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.NIMService, DRATEVEL.SNException.ErrorCodes.UserNotFound);
 					user.Reload();
 
 					if(user.ActiveCard != null)
@@ -190,11 +190,11 @@ namespace JaldeRix
 					ParseUsername(username);
 					DRATEVEL.ADUser user = DRATEVEL.ADUser.GetUser(this.Dratevel, this.Username);
 					if(user == null)
-						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.ServiceServer, DRATEVEL.SNException.ErrorCodes.UserNotFound);
+						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.NIMService, DRATEVEL.SNException.ErrorCodes.UserNotFound);
 					user.Reload();
 
 					if (user.IsLocked)
-						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.ServiceServer, DRATEVEL.SNException.ErrorCodes.AccountLocked);
+						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.NIMService, DRATEVEL.SNException.ErrorCodes.UserIsLocked);
 
 					DRATEVEL.Debug.Write("username: " + this.Username + " domain: " + this.Domain);
 					bool rtn = LogonUserA(this.Username, this.Domain, password, LOGON32_LOGON_NETWORK,
@@ -203,7 +203,7 @@ namespace JaldeRix
 					DRATEVEL.Debug.Write("LastError: " + GetLastError());
 
 					if (rtn)
-						result["Result"] = ResultCode.Ok;
+						result["Result"] = (int)Result.OK;
 					else
 					{
 						//reload user to avoid trigger blocked account
@@ -213,10 +213,10 @@ namespace JaldeRix
 							//one additional logon with bad password to 'confirm' last password change
 							LogonUserA(this.Username, this.Domain, password, LOGON32_LOGON_NETWORK,
 							   LOGON32_PROVIDER_DEFAULT, ref phToken);
-							throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.ServiceServer, DRATEVEL.SNException.ErrorCodes.AccountLocked);
+							throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.NIMService, DRATEVEL.SNException.ErrorCodes.UserIsLocked);
 						}
 
-						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.ServiceServer, DRATEVEL.SNException.ErrorCodes.WrongPassword);
+						throw new DRATEVEL.SNException(DRATEVEL.SNException.Modules.NIMService, DRATEVEL.SNException.ErrorCodes.LoginFailed);
 					}
 				}
 				catch(Exception e)

@@ -22,7 +22,7 @@ namespace JaldeRix
 				Hashtable result = new Hashtable();
 				try
 				{
-					result["Result"] = ResultCode.Ok;
+					result["Result"] = (int)Result.OK;
 					ADUser.ClearUsers();
 					Dratevel.ReInitData();
 				}
@@ -38,7 +38,7 @@ namespace JaldeRix
 		{
             DRATEVEL.Trace.TraceInfo("GetServiceState: " + (int)Program.State);
 			Hashtable result = new Hashtable();
-			result["Result"] = ResultCode.Ok;
+			result["Result"] = (int)Result.OK;
             result["State"] = (int)Program.State;
 			return result;
 		}

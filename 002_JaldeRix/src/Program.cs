@@ -56,7 +56,7 @@ namespace JaldeRix
 		/// </summary>
 		static void Main(string[] args)
 		{
-			ADItem.DefaultProvider = ADItem.ProviderType.eADSI;
+			ADItem.DefaultProvider = ADItem.ProviderType.WinNT;
 			Directory.SetCurrentDirectory(GetServicePath());
 
 			ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateServerCertificate);

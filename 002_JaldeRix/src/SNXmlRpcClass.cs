@@ -69,7 +69,7 @@ namespace JaldeRix
 				result["Type"] = (int)secGrp.CardType;
 
 				result["UseSecureCode"] = secGrp.UseSecureCode;
-				result["SecureCodePosition"] = (int)(secGrp.SecureCodePosition == SecurityGroup.TypeOfSecureCodePosition.Suffix ? SecureCodePosition.Postfix : SecureCodePosition.Prefix);
+				result["SecureCodePosition"] = (int)(secGrp.SecureCodePosition == SecurityGroup.TypeOfSecureCodePosition.AtEnd ? SecureCodePosition.Postfix : SecureCodePosition.Prefix);
 
 				result["ShowCardContent"] = secGrp.CardOnScreenDuringActivation;
 				result["MinimumPasswordLength"] = 4;
