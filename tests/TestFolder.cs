@@ -30,7 +30,7 @@ namespace Security.Tests
 		{
 		}
 
-		public TestFolder(bool withPrograms)
+		public TestFolder(bool withPrograms, bool setUpDatabase = true)
 		{
 			Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "security-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(System.IO.Path.Combine(Path, "Languages"));
@@ -40,6 +40,10 @@ namespace Security.Tests
 			}
 			Enter();
 			ADItem.DefaultProvider = ADItem.ProviderType.WinNT;
+			if (!setUpDatabase)
+			{
+				return;
+			}
 			Dratevel = Open();
 			Dratevel.DBTables.ChangeDBConnectionSettings(Environment.MachineName, "SQLEXPRESS");
 			Dratevel.DBTables.CreateDBTables();

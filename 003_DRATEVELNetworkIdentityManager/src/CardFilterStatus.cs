@@ -36,11 +36,11 @@ namespace DRATEVEL.NetworkIdentityManager
         {
             switch (card.Status)
             {
-                case Card.CardStatus.Available:
+                case Card.CardStatus.Imported:
                     return Available;
                 case Card.CardStatus.Assigned:
                     return Assigned;
-                case Card.CardStatus.Active:
+                case Card.CardStatus.Activated:
                     return Active;
                 case Card.CardStatus.Expired:
                     return Expired;
