@@ -75,7 +75,8 @@ namespace Security.Tests
 				AssertError(SNException.ErrorCodes.UserNotFound, service.Call("CardActivation.GetUserData", "nobody", "en"));
 				AssertError(SNException.ErrorCodes.UserIsNotUsingDratevel, service.Call("CardActivation.GetUserData", "alice", "en"));
 
-				SecurityGroupOTP group = OTPGroup(service.Dratevel, 0, false, false);
+				// The card shop can't be reached, so the card-on-screen group gets no card.
+				SecurityGroupOTP group = OTPGroup(service.Dratevel, 5, false, false);
 				Prepare(service, "alice", group, null);
 				Hashtable data = service.Call("CardActivation.GetUserData", "alice", "en");
 				Assert.Equal(0, data["Result"]);

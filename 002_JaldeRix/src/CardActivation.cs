@@ -69,6 +69,7 @@ namespace JaldeRix
 						try
 						{
 							this.Dratevel.CardsManager.DownloadCard();
+							hasAssignedCard = (user.AssignedCard != null);
 						}
 						catch
 						{
@@ -76,7 +77,7 @@ namespace JaldeRix
 						}
 					}
 
-					if (user.AssignedCard != null)
+					if (hasAssignedCard)
 					{
 						Hashtable assignedCard = new Hashtable();
 						result["AssignedCard"] = assignedCard;
