@@ -91,7 +91,6 @@ namespace Security.Tests
 			}
 			call.Append("</params></methodCall>");
 
-			ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
 			ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://127.0.0.1:" + Port + "/RPC2");
 			request.Method = "POST";

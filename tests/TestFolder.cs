@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using DRATEVEL;
 using Xunit;
 
@@ -34,10 +35,17 @@ namespace Security.Tests
 		{
 			Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "security-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(System.IO.Path.Combine(Path, "Languages"));
-			foreach (string file in withPrograms ? Directory.GetFiles(Output, "*", SearchOption.AllDirectories) : new[] { "config.xml", "directory.xml" })
+			foreach (string file in Directory.GetFiles(Output, "*", SearchOption.AllDirectories))
 			{
-				File.Copy(System.IO.Path.Combine(Output, file), System.IO.Path.Combine(Path, file.Substring(withPrograms ? Output.Length + 1 : 0)));
+				string name = file.Substring(Output.Length + 1);
+				if (withPrograms && Regex.IsMatch(name, @"\.(dll|exe|config|so)$|^Languages/"))
+				{
+					File.Copy(file, System.IO.Path.Combine(Path, name));
+				}
 			}
+			// The settings and the directory as they ship, whatever a program run in bin/ made of them.
+			File.Copy(System.IO.Path.Combine(Output, "..", "001_DRATEVEL", "config.xml"), System.IO.Path.Combine(Path, "config.xml"));
+			File.Copy(System.IO.Path.Combine(Output, "..", "stubs", "Directory", "directory.xml"), System.IO.Path.Combine(Path, "directory.xml"));
 			Enter();
 			ADItem.DefaultProvider = ADItem.ProviderType.WinNT;
 			if (!setUpDatabase)
