@@ -2,9 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using DRATEVEL;
 using Xunit;
 
@@ -65,22 +63,11 @@ namespace Security.Tests
 		/// <summary>
 		/// Starts the card shop stand-in, whose cards count up from startId.
 		/// </summary>
-		internal static Process StartCardShop(int startId)
+		private static Process StartCardShop(int startId)
 		{
 			string script = Path.Combine(TestFolder.Output, "..", "stubs", "CardShop", "cardshop.py");
 			Process shop = Process.Start(new ProcessStartInfo("python3", script + " " + startId) { UseShellExecute = false });
-			for (int i = 0; i < 100; i++)
-			{
-				try
-				{
-					new TcpClient("127.0.0.1", 443).Close();
-					return shop;
-				}
-				catch (SocketException)
-				{
-					Thread.Sleep(100);
-				}
-			}
+			ServiceFolder.WaitForListener(443);
 			return shop;
 		}
 

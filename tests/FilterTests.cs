@@ -7,6 +7,20 @@ namespace Security.Tests
 {
 	public class FilterTests
 	{
+		/// <summary>
+		/// alice with a new group, which allows 100 logins in 90 days, and a card active in it.
+		/// </summary>
+		private static ADUser AliceWithActiveCard(TestFolder folder, out SecurityGroupOTP group)
+		{
+			group = CardsTests.NewOTPGroup(folder.Dratevel);
+			ADUser alice = ADUser.GetUser(folder.Dratevel, "alice");
+			alice.AssignSecurityGroup(group);
+			Card card = CardsTests.NewCard(folder.Dratevel, 5);
+			folder.Dratevel.CardsManager.Import(card);
+			alice.ActivateCard(card, "0,0:1,0:");
+			return alice;
+		}
+
 		[Fact]
 		public void UsersAreKeptOnlyWhenEveryEnabledFilterKeepsThem()
 		{
@@ -48,16 +62,12 @@ namespace Security.Tests
 		{
 			using (TestFolder folder = new TestFolder())
 			{
-				SecurityGroupOTP group = CardsTests.NewOTPGroup(folder.Dratevel);
+				SecurityGroupOTP group;
+				ADUser alice = AliceWithActiveCard(folder, out group);
 				SecurityGroupOTP other = CardsTests.NewOTPGroup(folder.Dratevel);
-				ADUser alice = ADUser.GetUser(folder.Dratevel, "alice");
 				ADUser bob = ADUser.GetUser(folder.Dratevel, "bob");
 				ADUser guest = ADUser.GetUser(folder.Dratevel, "Guest");
-				alice.AssignSecurityGroup(group);
 				bob.AssignSecurityGroup(other);
-				Card card = CardsTests.NewCard(folder.Dratevel, 5);
-				folder.Dratevel.CardsManager.Import(card);
-				alice.ActivateCard(card, "0,0:1,0:");
 
 				ADFilterAssignedSecurityGroup byGroup = new ADFilterAssignedSecurityGroup();
 				Assert.True(byGroup.Filter(guest));
@@ -89,15 +99,11 @@ namespace Security.Tests
 		{
 			using (TestFolder folder = new TestFolder())
 			{
-				SecurityGroupOTP group = CardsTests.NewOTPGroup(folder.Dratevel);
-				ADUser alice = ADUser.GetUser(folder.Dratevel, "alice");
+				SecurityGroupOTP group;
+				ADUser alice = AliceWithActiveCard(folder, out group);
 				ADUser bob = ADUser.GetUser(folder.Dratevel, "bob");
-				alice.AssignSecurityGroup(group);
-				Card card = CardsTests.NewCard(folder.Dratevel, 6);
-				folder.Dratevel.CardsManager.Import(card);
-				alice.ActivateCard(card, "0,0:1,0:");
 
-				// The group allows 100 logins, so a new card has 101 left, and 90 days.
+				// A new card has 101 logins left (MaxLogins + 1), and 90 days.
 				ADFilterLoginsRemaining logins = new ADFilterLoginsRemaining();
 				logins.Logins = 101;
 				Assert.False(logins.Filter(alice));

@@ -21,29 +21,38 @@ namespace Security.Tests
 
 		public ServiceFolder() : base(true)
 		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			Port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			Port = FreePort();
 			Dratevel.Configuration["settings"]["main"]["tcp"]["port"].InnerText = Port.ToString();
 			Dratevel.Configuration.Save();
 			Run("mono-service", "-l:" + System.IO.Path.Combine(Path, "service.lock") + " " + System.IO.Path.Combine(Path, "JaldeRix.exe"));
-			for (int i = 0; i < 150 && !Listening(); i++)
-			{
-				Thread.Sleep(100);
-			}
+			WaitForListener(Port);
 		}
 
-		private bool Listening()
+		internal static int FreePort()
 		{
-			try
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// Waits up to 15 seconds for a server to listen on the port.
+		/// </summary>
+		internal static void WaitForListener(int port)
+		{
+			for (int i = 0; i < 150; i++)
 			{
-				new TcpClient("127.0.0.1", Port).Close();
-				return true;
-			}
-			catch (SocketException)
-			{
-				return false;
+				try
+				{
+					new TcpClient("127.0.0.1", port).Close();
+					return;
+				}
+				catch (SocketException)
+				{
+					Thread.Sleep(100);
+				}
 			}
 		}
 

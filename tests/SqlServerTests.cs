@@ -2,10 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using System.Threading;
 using DRATEVEL;
 using Xunit;
 
@@ -17,19 +14,13 @@ namespace Security.Tests
 		public void CreateDBDropsAndCreatesEveryTableAndProcedure()
 		{
 			string log = Path.GetTempFileName();
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			int port = ServiceFolder.FreePort();
 			string script = Path.Combine(TestFolder.Output, "..", "stubs", "SqlServer", "sqlserver.py");
 			using (Process server = Process.Start(new ProcessStartInfo("python3", script + " " + port + " " + log) { UseShellExecute = false }))
 			{
 				try
 				{
-					for (int i = 0; i < 100 && !Connects(port); i++)
-					{
-						Thread.Sleep(100);
-					}
+					ServiceFolder.WaitForListener(port);
 					string connectionString = "Data Source=127.0.0.1," + port + ";User ID=sa;Password=Admin#2026;Initial Catalog=DRATEVEL_NIM";
 					Database.CreateDatabase(connectionString);
 					CreateDB createDB = new CreateDB(connectionString);
@@ -60,19 +51,6 @@ namespace Security.Tests
 				Assert.Single(batches, b => b.StartsWith("CREATE PROCEDURE " + procedure + "\n"));
 			}
 			Assert.Contains(batches, b => b.StartsWith("CREATE PROCEDURE InsertMTPSecurityGroup\n") && b.Contains(" INSERT INTO tblSecurityMTPGroups VALUES( \n  @@Identity, \n  @maxPasswordAge); \n"));
-		}
-
-		private static bool Connects(int port)
-		{
-			try
-			{
-				new TcpClient("127.0.0.1", port).Close();
-				return true;
-			}
-			catch (SocketException)
-			{
-				return false;
-			}
 		}
 	}
 }
