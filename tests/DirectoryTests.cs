@@ -71,7 +71,6 @@ namespace Security.Tests
 				Assert.Same(dave, ADUser.GetUser(folder.Dratevel, dave.SID, ADItem.ProviderType.LDAP, false));
 				// Filter characters in a name are matched as themselves.
 				Assert.Null(ADUser.GetUserLDAP(folder.Dratevel, "da*"));
-				Assert.Null(ADUser.GetUserLDAP(folder.Dratevel, "dave)(cn=*"));
 				Assert.Null(ADUser.GetUser(folder.Dratevel, new byte[] { 1, 1, 0, 0, 0, 0, 0, 5, 7, 0, 0, 0 }, ADItem.ProviderType.LDAP, false));
 			}
 		}

@@ -13,6 +13,18 @@ namespace Security.Tests
 			font.Color = Color.Black;
 		}
 
+		private static void SavePicture(string fileName, Size size, Color color)
+		{
+			using (Bitmap picture = new Bitmap(size.Width, size.Height))
+			{
+				using (Graphics g = Graphics.FromImage(picture))
+				{
+					g.Clear(color);
+				}
+				picture.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
+			}
+		}
+
 		[Fact]
 		public void ACardIsRenderedWithASavedAndLoadedTemplate()
 		{
@@ -33,9 +45,16 @@ namespace Security.Tests
 				SetFont(id.Font, 20);
 				SetFont(template.CreateSecureCodeText().Font, 20);
 				SetFont(template.CreateSecureCode().Font, 20);
+				PrintTemplate_Image logo = template.CreateImage();
+				logo.ImageName = "logo.png";
+				logo.Position = new Point(340, 200);
+				logo.Size = new Size(40, 40);
 				template.Save(null);
+				// The pictures lie beside the template, and it is loaded from its full path.
+				SavePicture("background.png", new Size(400, 260), Color.FromArgb(200, 255, 200));
+				SavePicture("logo.png", new Size(40, 40), Color.Red);
 
-				PrintTemplate loaded = new PrintTemplate("card.xml");
+				PrintTemplate loaded = new PrintTemplate(System.IO.Path.Combine(folder.Path, "card.xml"));
 				Assert.Equal("card", loaded.Name);
 				Assert.Equal(new Point(16, 16), loaded.Matrixes[0].CharsOffset);
 				Assert.Equal(new Point(80, 10), loaded.CardIds[0].Position);
@@ -60,6 +79,8 @@ namespace Security.Tests
 				}
 				// The grid of 242 characters fills far more of the card than the two labels.
 				Assert.True(inked > 2000, inked.ToString());
+				Assert.Equal(Color.FromArgb(200, 255, 200).ToArgb(), bitmap.GetPixel(395, 255).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(360, 220).ToArgb());
 			}
 		}
 	}

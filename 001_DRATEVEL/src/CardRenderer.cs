@@ -60,7 +60,7 @@ namespace DRATEVEL
         protected void DrawBackgroundImage(string Filename)
         {
             string predefinedBackground = Filename;
-            Image image = GetImage(PrintTemplatesFolder + '\\' + predefinedBackground);
+            Image image = GetImage(PrintTemplatesFolder + Path.DirectorySeparatorChar + predefinedBackground);
 
             if (image == null)
             {

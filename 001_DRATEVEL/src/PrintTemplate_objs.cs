@@ -327,8 +327,8 @@ namespace DRATEVEL
         private Size _size;
 
         /// <summary>
-        /// Must be set before Render; while it is null the path becomes a backslash followed by
-        /// just the image name.
+        /// Must be set before Render; while it is null the path becomes the folder separator
+        /// followed by just the image name.
         /// </summary>
         public string PrintTemplatesFolder;
 
@@ -377,7 +377,7 @@ namespace DRATEVEL
         {
             string FileName = ImageName;
 
-            Image ToPrint = CardRenderer.GetImage(PrintTemplatesFolder + '\\' + FileName);
+            Image ToPrint = CardRenderer.GetImage(PrintTemplatesFolder + Path.DirectorySeparatorChar + FileName);
 
             int Width = Convert.ToInt32(Size.Width * PrintTemplate_base.RatioX);
             int Height = Convert.ToInt32(Size.Height * PrintTemplate_base.RatioY);

@@ -103,7 +103,7 @@ namespace ActiveDs
 		/// </summary>
 		public string Name
 		{
-			get { return IsLocal || _element == DirectoryStore.Computer ? _element.GetAttribute("name") : DirectoryStore.GetDN(_element).Split(',')[0]; }
+			get { return _element == DirectoryStore.Computer ? Environment.MachineName : IsLocal ? _element.GetAttribute("name") : DirectoryStore.GetDN(_element).Split(',')[0]; }
 		}
 
 		public string Class
