@@ -97,8 +97,17 @@ namespace Security.Tests
 				byte[] unsigned = new byte[2048];
 				new Random(5).NextBytes(unsigned);
 				File.WriteAllBytes("cards.dat", unsigned);
-				folder.Dratevel.CardsManager.ImportCards("cards.dat");
+				// Another program reading the file does not stop the check.
+				using (File.Open("cards.dat", FileMode.Open, FileAccess.Read, FileShare.Read))
+				{
+					folder.Dratevel.CardsManager.ImportCards("cards.dat");
+				}
 				Assert.Empty(folder.Dratevel.CardsManager.GetAllCards());
+
+				// A file shorter than a signature fails and is let go.
+				File.WriteAllBytes("short.dat", new byte[100]);
+				Assert.ThrowsAny<Exception>(() => folder.Dratevel.CardsManager.ImportCards("short.dat"));
+				File.Open("short.dat", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 			}
 		}
 
@@ -121,6 +130,26 @@ namespace Security.Tests
 				bob.ActivateCard(inTheBox, "0,0:1,0:");
 				Assert.Equal(Card.CardStatus.Activated, inTheBox.Status);
 				Assert.IsType<ActiveOTPCard>(bob.ActiveCard);
+			}
+		}
+
+		[Fact]
+		public void ActivatingACardTakesNoOtherCardFromTheBox()
+		{
+			using (TestFolder folder = new TestFolder())
+			{
+				// The group shows the card on screen and has logins left, so a user without a
+				// card may be given one.
+				SecurityGroupOTP group = new SecurityGroupOTP("Kiosks", "", "Green", false, false, 100, 90, true, false, SecurityGroup.TypeOfSecureCodePosition.InFront, false, false);
+				folder.Dratevel.SecurityGroupsManager.CreateSecurityGroup(group);
+				ADUser bob = ADUser.GetUser(folder.Dratevel, "bob");
+				bob.AssignSecurityGroup(group);
+				Card first = NewCard(folder.Dratevel, 8);
+				folder.Dratevel.CardsManager.Import(first);
+				folder.Dratevel.CardsManager.Import(NewCard(folder.Dratevel, 9));
+
+				bob.ActivateCard(first, "0,0:1,0:");
+				Assert.Equal(Card.CardStatus.Imported, folder.Open().CardsManager.GetCard(9).Status);
 			}
 		}
 

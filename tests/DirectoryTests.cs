@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -38,6 +39,9 @@ namespace Security.Tests
 		{
 			using (TestFolder folder = new TestFolder())
 			{
+				// Sales Managers is made a member of Sales Team and Sales Team of Sales Managers.
+				string managersMember = "<member dn=\"CN=Erin Clark,OU=Support,DC=example,DC=local\" />";
+				File.WriteAllText("directory.xml", File.ReadAllText("directory.xml").Replace(managersMember, managersMember + "<member dn=\"CN=Sales Team,OU=Sales,DC=example,DC=local\" />"));
 				ListView listView = new ListView();
 				ADItem.CreateTree(folder.Dratevel, ADItem.ProviderType.LDAP, "dc1", listView, false);
 				ADFolder root = Assert.IsType<ADFolder>(listView.Tag);
@@ -53,8 +57,11 @@ namespace Security.Tests
 				Assert.Same(dave, team.Members[0]);
 				ADGroup managers = Assert.IsType<ADGroup>(team.Members[1]);
 				ADUser erin = Assert.IsType<ADUser>(managers.Members[0]);
+				Assert.Same(team, managers.Members[1]);
 				Assert.True(erin.IsLocked && erin.UserCannotChangePassword && erin.PasswordNeverExpires);
 				Assert.False(carol.IsLocked || carol.UserCannotChangePassword || carol.AccountIsDisabled);
+				((ADFolder)root.Children[1]).Refresh();
+				Assert.Equal(5, listView.Items.Count);
 
 				ADItem.CreateTree(folder.Dratevel, ADItem.ProviderType.LDAP, "dc1", listView, true);
 				Assert.Contains("CN=System", ((ADFolder)listView.Tag).Children.Cast<ADItem>().Select(i => i.Name));

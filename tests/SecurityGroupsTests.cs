@@ -50,6 +50,23 @@ namespace Security.Tests
 			}
 		}
 		[Fact]
+		public void AManagerThatHasNotLoadedCreatesAGroupAndADetailRowMovesWithItsChangedKey()
+		{
+			using (TestFolder folder = new TestFolder())
+			{
+				new SecurityGroupsManager(folder.Dratevel).CreateSecurityGroup(NewMTPGroup("Office"));
+				SecurityGroupOTP otp = NewOTPGroup("Laptops");
+				folder.Dratevel.SecurityGroupsManager.CreateSecurityGroup(otp);
+
+				SNSecurityMTPGroupsTable table = new SNSecurityMTPGroupsTable(folder.Dratevel.DBTables, new SNDatabase(""));
+				SNTableRecord detail = Assert.Single(table.Select());
+				detail["id_securitygroup"].Value = otp.IdSecurityGroup;
+				detail.Save();
+				Assert.Equal(otp.IdSecurityGroup, Assert.Single(table.Select())["id_securitygroup"].ToInt());
+			}
+		}
+
+		[Fact]
 		public void AGroupIsAssignedToALocalAccountAndUnassigned()
 		{
 			using (TestFolder folder = new TestFolder())

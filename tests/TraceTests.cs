@@ -55,6 +55,25 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void AnErrorInPlainTextIsWrittenToTheConsole()
+		{
+			StringWriter console = new StringWriter();
+			TextWriter previous = Console.Out;
+			Console.SetOut(console);
+			DRATEVEL.Trace.WriteToConsole = true;
+			try
+			{
+				DRATEVEL.Trace.TraceError("Disk full");
+			}
+			finally
+			{
+				DRATEVEL.Trace.WriteToConsole = false;
+				Console.SetOut(previous);
+			}
+			Assert.Contains("Disk full", console.ToString());
+		}
+
+		[Fact]
 		public void TheLogIsShownGroupedByProgramStartAndItsExceptionInDetail()
 		{
 			using (TestFolder folder = new TestFolder())
@@ -103,6 +122,13 @@ namespace Security.Tests
 					typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(entries, new object[] { EventArgs.Empty });
 					Assert.Contains("outer problem", shown);
 					Assert.Contains("inner problem", shown);
+
+					// The root of the tree stands for no group.
+					TreeView tree = (TreeView)form.Controls.Find("treeView", true)[0];
+					tree.SelectedNode = tree.Nodes[0].Nodes[1];
+					Assert.Equal(2, entries.Items.Count);
+					tree.SelectedNode = tree.Nodes[0];
+					Assert.Empty(entries.Items);
 				}
 			}
 		}

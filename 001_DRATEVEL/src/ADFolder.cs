@@ -145,10 +145,11 @@ namespace DRATEVEL
 						break;
 						case "group":
 							child = ADGroup.GetGroup(Dratevel, e.Path, ListView, Provider, AdditionalInfo);
-							// Only groups are added to the list view here. Users add themselves in
-							// their constructor when they get a list view, and folders are never
-							// added.
-							child.AddItemToListView(ListView, child.Name, child.GetTreeNodeImageKey());
+							// Only groups are added to the list view here, once each. Users add
+							// themselves in their constructor when they get a list view, and
+							// folders are never added.
+							if (child.ListViewItem == null)
+								child.AddItemToListView(ListView, child.Name, child.GetTreeNodeImageKey());
 						break;
 						case "user":
 							child = ADUser.GetUser(Dratevel, e.Path, ListView, Provider, AdditionalInfo);

@@ -53,7 +53,6 @@ namespace DRATEVEL
 					
 				ADGroup newGroup = new ADGroup(Dratevel, Path, listView, Provider, AdditionalInfo);
 				
-				_groups.Add(newGroup);
 				return newGroup;
 			}
 		}
@@ -76,6 +75,9 @@ namespace DRATEVEL
 
 		public ADGroup(SNAPI Dratevel, string Path, ListView listView, ProviderType Provider, object AdditionalInfo) : base(Dratevel, Path, ItemType.Group, Provider, listView, AdditionalInfo)
 		{
+			// Cached before its members load, so a group that is a member of itself, directly or
+			// through a chain of groups, finds this instance instead of building another.
+			_groups.Add(this);
 			Load();
 		}
 
@@ -127,9 +129,6 @@ namespace DRATEVEL
 					else
 						if (e.Class == groupClass)
 					{
-						// A group that is a member of itself, directly or through a cycle,
-						// recurses here. The cached copy is added to _groups only after its
-						// constructor, which loads members, returns.
 						Members.Add(ADGroup.GetGroup(Dratevel, e.ADsPath, ListView, Provider, AdditionalInfo));
 					}
 				}

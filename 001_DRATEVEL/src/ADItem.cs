@@ -128,6 +128,7 @@ namespace DRATEVEL
 			item.ImageKey = ImageKey;
 			item.Tag = this;
 			listView.Items.Add(item);
+			ListViewItem = item;
 		}
 
 		/// <summary>
@@ -180,11 +181,11 @@ namespace DRATEVEL
 		
 		private void LoadLDAP()
 		{
-			// The casts to IADsUser below also apply to groups and folders. Only the IADs members
-			// (ADsPath, Name, Get, Class) are used here.
+			// Users, groups and folders all serve IADs, whose members (ADsPath, Name, Get, Class)
+			// are the only ones used here.
 			using (DirectoryEntry adEntry = new DirectoryEntry(Path))
 			{
-				IADsUser nativeObject = (IADsUser)adEntry.NativeObject;
+				IADs nativeObject = (IADs)adEntry.NativeObject;
 				// Replaces the caller's path with the directory's canonical ADsPath. Because of
 				// this, the Path comparisons in the caches match the canonical form.
 				Path = nativeObject.ADsPath;
@@ -263,15 +264,17 @@ namespace DRATEVEL
 			string serverPath = "WinNT://" + serverName;
 			if (DirectoryEntry.Exists(serverPath))
 			{
-				DirectoryEntry adEntry = new DirectoryEntry(serverPath);
-				// The filter limits the enumeration to user objects, so the WinNT tree holds users
-				// only.
-				adEntry.Children.SchemaFilter.Add("user");
-				string serverFriendlyName = adEntry.Properties["Name"][0].ToString();
-				SNAPI.ActionProgress.AddAction(string.Format(i18n.GetText("Loading {0} tree..."), serverFriendlyName), null);
-				// The root folder is stored in the ListView's Tag. Building it loads all of its
-				// children at once.
-				listView.Tag = new ADFolder(Dratevel, adEntry.Path, listView, ProviderType.WinNT, null);
+				using (DirectoryEntry adEntry = new DirectoryEntry(serverPath))
+				{
+					// The filter limits the enumeration to user objects, so the WinNT tree holds
+					// users only.
+					adEntry.Children.SchemaFilter.Add("user");
+					string serverFriendlyName = adEntry.Properties["Name"][0].ToString();
+					SNAPI.ActionProgress.AddAction(string.Format(i18n.GetText("Loading {0} tree..."), serverFriendlyName), null);
+					// The root folder is stored in the ListView's Tag. Building it loads all of its
+					// children at once.
+					listView.Tag = new ADFolder(Dratevel, adEntry.Path, listView, ProviderType.WinNT, null);
+				}
 			}
 		}
 

@@ -149,10 +149,13 @@ namespace DRATEVEL
 				computer.Children.SchemaFilter.Add("user");
 				foreach(DirectoryEntry localUser in computer.Children)
 				{
-					IADsUser ad_User = (IADsUser)localUser.NativeObject;
-					if (ad_User.Name.ToLower() == user.ToLower())
+					using (localUser)
 					{
-						return localUser.Path;
+						IADsUser ad_User = (IADsUser)localUser.NativeObject;
+						if (ad_User.Name.ToLower() == user.ToLower())
+						{
+							return localUser.Path;
+						}
 					}
 				}
 			}
@@ -166,10 +169,13 @@ namespace DRATEVEL
 				computer.Children.SchemaFilter.Add("user");
 				foreach(DirectoryEntry localUser in computer.Children)
 				{
-					IADsUser ad_User = (IADsUser)localUser.NativeObject;
-					if (ad_User.Name.ToLower() == user.ToLower())
+					using (localUser)
 					{
-						return (byte[])ad_User.Get("objectSid");
+						IADsUser ad_User = (IADsUser)localUser.NativeObject;
+						if (ad_User.Name.ToLower() == user.ToLower())
+						{
+							return (byte[])ad_User.Get("objectSid");
+						}
 					}
 				}
 			}
@@ -245,9 +251,8 @@ namespace DRATEVEL
 		public bool AccountIsDisabled
 		{
 			get { return _accountIsDisabled; }
-			// Writes straight to the directory on every set. LDAP loading assigns the field
-			// directly to avoid that write, but WinNT loading goes through this setter and
-			// commits.
+			// Writes straight to the directory on every set. Loading assigns the field directly
+			// to avoid that write.
 			set 
 			{
 				using (DirectoryEntry adEntry = new DirectoryEntry(Path))
@@ -454,7 +459,8 @@ namespace DRATEVEL
 				activeCard = Dratevel.ActiveCardsManager.ActivateCard(this, card);
 				activeCard.ReadingMethod = readingMethod;
 				Dratevel.ActiveCardsManager.InsertActiveCard(activeCard);
-				if (this.AssignedCard != null)
+				// The field is read, since the getter would take a free card from the store.
+				if (this._assignedCard != null)
 					this.AssignedCard = null;
 				this.ActiveCard = activeCard;
 				AssignedSecurityGroup = null;
@@ -529,7 +535,7 @@ namespace DRATEVEL
 				{
 					EMail = "";
 				}
-				AccountIsDisabled = nativeObject.AccountDisabled;
+				_accountIsDisabled = nativeObject.AccountDisabled;
 				ADS_USER_FLAG flags = (ADS_USER_FLAG)nativeObject.Get("userFlags");
 				PasswordNeverExpires = ((int)flags & (int)ADS_USER_FLAG.ADS_UF_DONT_EXPIRE_PASSWD) == (int)ADS_USER_FLAG.ADS_UF_DONT_EXPIRE_PASSWD;
 				UserCannotChangePassword = ((int)flags & (int)ADS_USER_FLAG.ADS_UF_PASSWD_CANT_CHANGE) == (int)ADS_USER_FLAG.ADS_UF_PASSWD_CANT_CHANGE;

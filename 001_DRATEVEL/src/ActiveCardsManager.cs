@@ -64,8 +64,9 @@ namespace DRATEVEL
         public void LoadAllActiveCards()
         {
             DBActiveCards = Dratevel.DBTables.ActiveCards.Select();
-            DBActiveMTPCards = Dratevel.DBTables.ActiveMTPCards.Select();
-            DBActiveOTPCards = Dratevel.DBTables.ActiveOTPCards.Select();
+            // The detail rows are read and cached one by one by LoadActiveCardSpec, each once.
+            DBActiveMTPCards = new SNDataCollection();
+            DBActiveOTPCards = new SNDataCollection();
             // The list is cleared before it is filled, so a repeated load does not leave the old
             // entries in place.
             ActiveCards.Clear();
@@ -448,7 +449,7 @@ namespace DRATEVEL
         public void UpdateMTPCardAlertUser(ActiveMTPCardWithoutGina card)
         {
             SNTableRecord r = null;
-            GetTableRecord(card.IdCard, card.SecurityGrp.CardType, ref r);
+            GetTableRecord(card.IdCard, SecurityGroup.TypeOfCard.MTP_GINA, ref r);
             // Stores the row number the user was alerted about, which is the next row (CurrentRow
             // + 1).
             r["row_alterted"].Value = card.CurrentRow + 1;

@@ -92,6 +92,8 @@ namespace DRATEVEL
 
         public static void RemoveImage(string Path)
         {
+            // The same full path that GetImage keys the cache on.
+            Path = System.IO.Path.GetFullPath(Path);
             if (Images.ContainsKey(Path))
             {
                 Image image = (Image)Images[Path];

@@ -349,21 +349,25 @@ namespace DRATEVEL
         {
             if (Cryptography.VerifyDigitalSignature(fileName))
             {
-                FileStream si = File.Open(fileName, FileMode.Open);
+                byte[] data;
+                byte[] key;
+                byte[] iv;
+                // Opened for reading only, and closed even when reading fails.
+                using (FileStream si = File.OpenRead(fileName))
+                {
+                    // The file ends with a 512-byte signature block checked above, then a 32-byte
+                    // key and a 32-byte IV; the data is everything before them. A file shorter than
+                    // 576 bytes makes this length negative and throws.
+                    data = new byte[si.Length - 512 - 32 - 32];
+                    key = new byte[32];
+                    iv = new byte[32];
 
-                // The file ends with a 512-byte signature block checked above, then a 32-byte key
-                // and a 32-byte IV; the data is everything before them. A file shorter than 576
-                // bytes makes this length negative and throws.
-                byte[] data = new byte[si.Length - 512 - 32 - 32];
-                byte[] key = new byte[32];
-                byte[] iv = new byte[32];
-
-                // The reads must stay in this order (data, key, IV) because each continues from
-                // where the previous one stopped.
-                si.Read(data, 0, data.Length);
-                si.Read(key, 0, key.Length);
-                si.Read(iv, 0, iv.Length);
-                si.Close();
+                    // The reads must stay in this order (data, key, IV) because each continues from
+                    // where the previous one stopped.
+                    si.Read(data, 0, data.Length);
+                    si.Read(key, 0, key.Length);
+                    si.Read(iv, 0, iv.Length);
+                }
 
                 MemoryStream outstream = Cryptography.Decrypt(data, key, iv);
 
@@ -404,9 +408,12 @@ namespace DRATEVEL
         public void DownloadCard()
         {
             WebRequest wr = WebRequest.Create("https://cards.dratevel.example/ssomobile/downloadcard/");
-            WebResponse resp = wr.GetResponse();
-            StreamReader reader = new StreamReader(resp.GetResponseStream());
-            string content = reader.ReadToEnd();
+            string content;
+            using (WebResponse resp = wr.GetResponse())
+            using (StreamReader reader = new StreamReader(resp.GetResponseStream()))
+            {
+                content = reader.ReadToEnd();
+            }
             string[] values = content.Split(';');
             // Only a reply whose first ';'-separated field is exactly "OK" is accepted. Any other
             // reply throws without importing anything.

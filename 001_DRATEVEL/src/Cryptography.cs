@@ -56,19 +56,22 @@ namespace DRATEVEL
             // create them.
             _crypto.FromXmlString("<RSAKeyValue><Modulus>pWXjtjvwga1C8RAFEpPK8m63BqC3SIsqyr9CxeHzEY+d0DU01TX36MxdV/NjdgCtZil7CZHxdlA9BzqVtZSsZolxcBQXBCrCUHLTJ7BI3wEvwYWbDkl10QbcYi/Nu1zPdoYNmJgxRjJRwI2pajUaxT9T/aFZ1VenbOMRf1ONk0VD8Ekn/gjG0JlRFa4/R9D/ymxJUYPxV7nFB6f8/oyRVB379RK/6Aq+CmvA/VEE6QOqi6inHbeL8TqE5i7VO4GGpZ4i17ISnjvNAC5DCV+f7kXXMG95nbm7PdwpWb8mH2I8YlShjLgAiBn2Jh3d5xZLn0zziOCvyRpjQGv2hrQXKM+nhVWrFswcqK+ofydA7SU7T8zAosz5huHdbl5sg3M/3N4/byKr4BfeAk/KDatc2PhtCPlM7AbuA9kh8TZmWDig44+sS12qnMk/eEt0h1VMo41n8bvL5aXoc/LqZ9NkdQZjFTJyEaRBslYwgOoL4PzvfXCUZ3FcqQu4zKR3NsvKdlUADDYGkxqmB5gIF4cfwdzxBymUkjprBtAqN7DIgeubYJDh6+ybizdWdko4Hobu073Fwy0U2HFYRjiNCW0Pc7vBG6BhccyxL3m9ez3VgoqSaKP8vvB0ryXOl7F1RnmSKS6s7AdMuvdaxuEAGVjQIvTAqjejITVRtB9LFZ44KvM=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>");
 
-			// Read the file into two byte arrays.
-			FileStream fs = File.Open(fileName, FileMode.Open);
+			// Read the file into two byte arrays. It is only read, and closed even when reading
+			// fails.
+			byte[] data;
+			byte[] signature;
+			using (FileStream fs = File.OpenRead(fileName))
+			{
+				// The file is expected to hold the data followed by a signature of exactly key-size
+				// bytes; a 4096-bit key gives a 512-byte trailer. A file shorter than the signature
+				// gives a negative array length and throws.
+				data = new byte[fs.Length - (_crypto.KeySize / 8)];
+				signature = new byte[_crypto.KeySize / 8];
 
-			// The file is expected to hold the data followed by a signature of exactly key-size
-			// bytes; a 4096-bit key gives a 512-byte trailer. A file shorter than the signature
-			// gives a negative array length and throws.
-			byte[] data = new byte[fs.Length - (_crypto.KeySize / 8)];
-			byte[] signature = new byte[_crypto.KeySize / 8];
-
-			// Read the data and signature
-			fs.Read(data, 0, data.Length);
-			fs.Read(signature, 0, signature.Length);
-			fs.Close();
+				// Read the data and signature
+				fs.Read(data, 0, data.Length);
+				fs.Read(signature, 0, signature.Length);
+			}
 
 			// Checks a PKCS#1 signature over the SHA-1 hash of the data bytes.
 			return _crypto.VerifyData(data, new SHA1Managed(), signature);

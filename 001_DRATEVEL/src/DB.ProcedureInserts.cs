@@ -26,9 +26,9 @@ namespace DRATEVEL
         protected override string GetCreateCommand(params object[] pars)
         {
             // The base group row has to be inserted before the MTP row, because @@Identity is read
-            // right after the EXEC and the MTP row takes it as its key. @@Identity is the last
-            // identity made in the session in any scope, so an identity-generating trigger on the
-            // inserted table would change the value this row receives.
+            // right after the EXEC and kept in @identity, which the MTP row takes as its key and
+            // which is returned. @@Identity is the last identity made in the session in any scope,
+            // so an identity-generating trigger on the inserted table would change this value.
             return
                 this.ProcedureHeader() +
                 this.BeginProcedureBody() +
@@ -39,10 +39,11 @@ namespace DRATEVEL
                         DBTables.SecurityGroups.CardType.ParameterName + ", \n  " +
                         DBTables.SecurityGroups.UseSecureCode.ParameterName + ", \n  " +
                         DBTables.SecurityGroups.UseSecurePhrase.ParameterName + "; \n" +
+                    " DECLARE @identity int; \n SET @identity = @@Identity; \n" +
                     " INSERT INTO " + DBTables.MTPSecurityGroups.DBName + " VALUES( \n" +
-                        "  @@Identity, \n" +
+                        "  @identity, \n" +
                         "  " + DBTables.MTPSecurityGroups.MaxPasswordAge.ParameterName + "); \n" +
-                    " SELECT IDENT_CURRENT('" + DBTables.SecurityGroups.DBName + "') AS 'identity'; \n" +
+                    " SELECT @identity AS 'identity'; \n" +
                 this.EndProcedureBody();
         }
     }
@@ -71,9 +72,8 @@ namespace DRATEVEL
         protected override string GetCreateCommand(params object[] pars)
         {
             // Same order as the MTP group procedure: the base group goes in first so that
-            // @@Identity holds its new key when the OTP row with the login limit is inserted. The
-            // returned id comes from IDENT_CURRENT, which is per table rather than per session, so
-            // a concurrent insert into the groups table can make it differ from the id just used.
+            // @@Identity holds its new key, kept in @identity for the OTP row with the login limit
+            // and for the returned id.
             return
                 this.ProcedureHeader() +
                 this.BeginProcedureBody() +
@@ -84,10 +84,11 @@ namespace DRATEVEL
                         DBTables.SecurityGroups.CardType.ParameterName + ", \n  " +
                         DBTables.SecurityGroups.UseSecureCode.ParameterName + ", \n  " +
                         DBTables.SecurityGroups.UseSecurePhrase.ParameterName + "; \n" +
+                    " DECLARE @identity int; \n SET @identity = @@Identity; \n" +
                     " INSERT INTO " + DBTables.OTPSecurityGroups.DBName + " VALUES( \n" +
-                        "  @@Identity, \n" +
+                        "  @identity, \n" +
                         "  " + DBTables.OTPSecurityGroups.MaxLogins.ParameterName + "); \n" +
-                    " SELECT IDENT_CURRENT('" + DBTables.SecurityGroups.DBName + "') AS 'identity'; \n" +
+                    " SELECT @identity AS 'identity'; \n" +
                 this.EndProcedureBody();
         }
     }

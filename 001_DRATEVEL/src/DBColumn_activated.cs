@@ -29,8 +29,8 @@ namespace DRATEVEL {
         public DateTime FromDb(SqlDataReader reader) {
             Debug.Assert(reader != null);
 
-            // This optional column can hold DBNull, which makes the cast throw.
-            return ((DateTime)reader[Name]);
+            // This optional column can hold DBNull, which reads back as the placeholder date.
+            return reader[Name] is DBNull ? Database.NullDateTime() : (DateTime)reader[Name];
         }
     }
 }

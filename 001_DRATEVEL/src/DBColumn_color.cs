@@ -18,8 +18,8 @@ namespace DRATEVEL {
                                             params object[] pars) {
             IDbDataParameter par = sqlCommand.CreateParameter();
             par.ParameterName = ParameterName;
-            // value must be a string or null.
-            par.Value = (string)value;
+            // value must be a string or null; null is stored as a database null.
+            par.Value = (object)(string)value ?? DBNull.Value;
             par.DbType = DbType.String;
 
             return par;

@@ -18,8 +18,8 @@ namespace DRATEVEL {
                                             params object[] pars) {
             IDbDataParameter par = sqlCommand.CreateParameter();
             par.ParameterName = ParameterName;
-            // A null string gives a parameter whose value is null.
-            par.Value = (string)value;
+            // A null string is stored as a database null.
+            par.Value = (object)(string)value ?? DBNull.Value;
             par.DbType = DbType.String;
 
             return par;

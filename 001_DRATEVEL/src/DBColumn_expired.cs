@@ -29,8 +29,8 @@ namespace DRATEVEL {
         public DateTime FromDb(SqlDataReader reader) {
             Debug.Assert(reader != null);
 
-            // DBNull is allowed in the column but makes this cast throw.
-            return ((DateTime)reader[Name]);
+            // This optional column can hold DBNull, which reads back as the placeholder date.
+            return reader[Name] is DBNull ? Database.NullDateTime() : (DateTime)reader[Name];
         }
     }
 }

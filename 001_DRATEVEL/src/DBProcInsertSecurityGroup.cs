@@ -54,8 +54,7 @@ namespace DRATEVEL {
                     "  " +
                         DBTables.SecurityGroups.UseSecurePhrase.ParameterName +
                     "); \n" +
-                    " SELECT IDENT_CURRENT('" +
-                        DBTables.SecurityGroups.DBName + "') AS 'identity'; \n"
+                    " SELECT SCOPE_IDENTITY() AS 'identity'; \n"
                     + EndProcedureBody()
                );
         }

@@ -92,9 +92,7 @@ namespace DRATEVEL {
             // Only the outermost open touches the connection and begins the transaction; nested
             // opens reuse the same command.
             if (this._innerConnectionsCount < 0) {
-                try {
-                    this._dbconnection.Open();
-                } catch (Exception) { }
+                this._dbconnection.Open();
 
                 this._sqlCommand = this._dbconnection.CreateCommand();
 
@@ -121,24 +119,33 @@ namespace DRATEVEL {
                      SNException.ErrorCodes.TransactionNotOpened);
             }
 
-            // Closing without a Commit rolls back the whole transaction, not just this level.
-            if (this._transactionAction == TransactionAction.None) {
-                this.RollBack();
-            }
-            
-            // The connection closes at the outermost level, or at once after a rollback.
-            if (this._innerConnectionsCount == 0 || 
-                this._transactionAction == TransactionAction.RollBack) {
-
-                // Only a Commit made at the outermost level reaches the database.
-                if (this._transactionAction == TransactionAction.Commit) {
-                    this._sqlCommand.Transaction.Commit();
+            try {
+                // Closing without a Commit rolls back the whole transaction, not just this level.
+                if (this._transactionAction == TransactionAction.None) {
+                    this.RollBack();
                 }
 
-                this._dbconnection.Close();
-                this._sqlCommand = null;
+                // The connection closes at the outermost level, or at once after a rollback.
+                if (this._innerConnectionsCount == 0 || 
+                    this._transactionAction == TransactionAction.RollBack) {
+
+                    // Only a Commit made at the outermost level reaches the database. The
+                    // connection is closed even when that commit fails.
+                    try {
+                        if (this._transactionAction == TransactionAction.Commit) {
+                            this._sqlCommand.Transaction.Commit();
+                        }
+                    } finally {
+                        this._dbconnection.Close();
+                        this._sqlCommand = null;
+                    }
+                } else {
+                    // The enclosing level has not committed yet; it must call Commit on its own.
+                    this._transactionAction = TransactionAction.None;
+                }
+            } finally {
+                this._innerConnectionsCount--;
             }
-            this._innerConnectionsCount--;
         }
 
         protected void StartTransaction() {

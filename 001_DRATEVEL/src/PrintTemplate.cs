@@ -228,6 +228,8 @@ namespace DRATEVEL
         public void Load(string XmlFileName)
         {
             this.XmlFileName = XmlFileName;
+            // The next Render builds a renderer for the new file's folder.
+            Renderer = null;
 
             //read xml file
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
@@ -302,15 +304,16 @@ namespace DRATEVEL
             // Updated only after a successful write, so Render later resolves images relative to
             // the saved location.
             this.XmlFileName = XmlFileName;
+            Renderer = null;
         }
 
         public void Render(Card card, Graphics g, Rectangle margins)
         {
-            // The renderer is built once from the folder of the file known at first render; a
-            // later Load or Save to another folder does not replace it.
+            // The renderer is built from the folder of the current file, again after each Load or
+            // Save; a template never saved has no folder.
             if (Renderer == null)
             {
-                Renderer = new CardRenderer(System.IO.Path.GetDirectoryName(XmlFileName));
+                Renderer = new CardRenderer(XmlFileName.Length == 0 ? "" : System.IO.Path.GetDirectoryName(XmlFileName));
             }
             Renderer.Render(this, card, g, margins);
         }

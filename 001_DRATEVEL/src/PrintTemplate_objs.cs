@@ -95,7 +95,7 @@ namespace DRATEVEL
             int y = point.Y;
 
             // A point at the origin writes no tag at all; loaders that call LoadPoint read it back
-            // as 0,0, but the matrix chars offset load throws on it.
+            // as 0,0.
             if (x == 0 && y == 0)
             {
                 return;
@@ -297,9 +297,14 @@ namespace DRATEVEL
             if (Selected)
             {
                 System.String fontStr = FileFont.ToString();
-                g.DrawRectangle(GetSelectedItemPen(), new Rectangle(new Point(LeftPosition, TopPosition), g.MeasureString(Text, FileFont).ToSize()));
+                using (Pen pen = GetSelectedItemPen())
+                {
+                    g.DrawRectangle(pen, new Rectangle(new Point(LeftPosition, TopPosition), g.MeasureString(Text, FileFont).ToSize()));
+                }
             }
             g.ResetTransform();
+            FileFont.Dispose();
+            brush.Dispose();
         }
         public override void Load(System.Xml.XmlNode node)
         {
@@ -366,10 +371,24 @@ namespace DRATEVEL
         {
             ImageName = GetXmlNodeValue(node["name"]);
             Position = LoadPoint(node["position"]);
-            // Size is required here even though SaveSize omits it when zero, so an image saved
-            // with zero size cannot be loaded again.
-            int width = Convert.ToInt32(GetXmlNodeValue(node["size"]["width"]));
-            int height = Convert.ToInt32(GetXmlNodeValue(node["size"]["height"]));
+            // A zero width or height, which SaveSize leaves out, reads back as 0.
+            int width, height;
+            try
+            {
+                width = Convert.ToInt32(GetXmlNodeValue(node["size"]["width"]));
+            }
+            catch
+            {
+                width = 0;
+            }
+            try
+            {
+                height = Convert.ToInt32(GetXmlNodeValue(node["size"]["height"]));
+            }
+            catch
+            {
+                height = 0;
+            }
             Size = new Size(width, height);
         }
 
@@ -444,11 +463,8 @@ namespace DRATEVEL
         public override void Load(System.Xml.XmlNode node)
         {
             Position = LoadPoint(node["starting_position"]);
-            // Both offsets are required here, so a matrix saved with a zero offset cannot be
-            // loaded again.
-            int y = Convert.ToInt32(GetXmlNodeValue(node["chars_offset"]["y"]));
-            int x = Convert.ToInt32(GetXmlNodeValue(node["chars_offset"]["x"]));
-            CharsOffset = new Point(x, y);
+            // A zero offset, which SavePoint leaves out, reads back as 0.
+            CharsOffset = LoadPoint(node["chars_offset"]);
             Font.Load(node["font"]);
         }
 
@@ -479,9 +495,8 @@ namespace DRATEVEL
                 int x = (int)((ii % CardToPrint.Matrix.Columns) * OffsetXSize + LeftPosition);
                 int y = (int)((ii / CardToPrint.Matrix.Columns) * OffsetYSize + TopPosition);
                 System.Drawing.Drawing2D.Matrix a = new System.Drawing.Drawing2D.Matrix();
-                // The pivot adds half the height to x and half the width to y, so it is the cell
-                // centre only when the cell is square.
-                a.RotateAt(Font.Rotation, new Point(x + Height / 2, y + Width / 2));
+                // The pivot is the cell centre.
+                a.RotateAt(Font.Rotation, new Point(x + Width / 2, y + Height / 2));
                 g.Transform = a;
                 g.DrawString(drawString, FileFont, brush, new Rectangle(x, y, Width, Height), format);
                 g.ResetTransform();
@@ -492,9 +507,14 @@ namespace DRATEVEL
                 // Cells times step divided by Columns gives the grid height, e.g. 50 cells in 10
                 // columns at step 8 is 40.
                 int TotalHeight = (int)(CardToPrint.Matrix.Cells * OffsetYSize / CardToPrint.Matrix.Columns);
-                g.DrawRectangle(GetSelectedItemPen(), new Rectangle(LeftPosition, TopPosition, TotalWidth, TotalHeight));
+                using (Pen pen = GetSelectedItemPen())
+                {
+                    g.DrawRectangle(pen, new Rectangle(LeftPosition, TopPosition, TotalWidth, TotalHeight));
+                }
             }
             FileFont.Dispose();
+            brush.Dispose();
+            format.Dispose();
         }
 
         public override void Save(System.IO.StreamWriter file, int indent)

@@ -11,6 +11,7 @@ namespace DRATEVEL
 		private bool _modified;
 		private string _name;
 		private object _value;
+		private object _savedValue;
 		private SNTableColumn _column;
 
 		#endregion
@@ -40,6 +41,21 @@ namespace DRATEVEL
 			}
 		}
 
+		/// <summary>
+		/// The stored value as last read from or written to the database, which an update matches
+		/// key fields on.
+		/// </summary>
+		internal object SavedValue
+		{
+			get
+			{
+				return _savedValue;
+			}
+			set
+			{
+				_savedValue = value;
+			}
+		}
 
 		/// <summary>
 		/// The getter decrypts or decodes on each read; the setter stores the encoded form and
@@ -146,6 +162,7 @@ namespace DRATEVEL
 			Name = name;
 			Column = column;
 			RawValue = value;
+			SavedValue = value;
 			Modified = false;
 		}
 

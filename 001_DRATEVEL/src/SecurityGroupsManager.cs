@@ -287,6 +287,9 @@ namespace DRATEVEL
 
         public void CreateSecurityGroup(SecurityGroup group)
         {
+            // A manager that has not loaded yet reads the groups first, so the caches exist.
+            if (DBSecurityGroups == null)
+                LoadAllSecurityGroups();
             SNTableRecord record = Dratevel.DBTables.SecurityGroups.NewRecord();
             // The new records are added to the caches before they are saved. If saving fails, the
             // unsaved records stay in the collections.

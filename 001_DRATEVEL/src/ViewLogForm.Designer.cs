@@ -127,7 +127,7 @@ namespace DRATEVEL
             // 
             // openFileDialog
             // 
-            this.openFileDialog.DefaultExt = "*.log";
+            this.openFileDialog.DefaultExt = "log";
             this.openFileDialog.FileName = "openFileDialog";
             this.openFileDialog.Filter = "Log files (*.log) | *.log";
             this.openFileDialog.Title = "Choose the log file";

@@ -162,6 +162,8 @@ namespace DRATEVEL
 
             e.Graphics.FillRectangle(myBrush, e.Bounds);
             e.Graphics.DrawString(LogEntryString, e.Font, myBrush2, e.Bounds, StringFormat.GenericDefault);
+            myBrush.Dispose();
+            myBrush2.Dispose();
             e.DrawFocusRectangle();
         }
 
@@ -283,6 +285,11 @@ namespace DRATEVEL
         private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             ViewLogListBox.Items.Clear();
+            // The "Items" root node stands for no group and leaves the list empty.
+            if (treeView.SelectedNode.Parent == null)
+            {
+                return;
+            }
 
             int count = _log.GetLogGroupItemsCount(treeView.SelectedNode.Index);
 

@@ -117,16 +117,14 @@ namespace DRATEVEL
 			_doc.Load(_languagesFolder + "\\" + language.TwoLetterISOLanguageName + ".xml");
 
 			Hashtable _translations = new Hashtable();
-			// The table is registered before parsing. If parsing throws, the language stays cached
-			// with partial translations and Load returns early the next time.
-			_files[language.TwoLetterISOLanguageName] = _translations;
 
-			XmlNode _node = _doc.FirstChild;
+			XmlNode _node = _doc.DocumentElement;
 			if (_node.Name != "language")
 			{
 				SNException _exception = new SNException(SNException.Modules.i18n, SNException.ErrorCodes.InvalidXMLFormat);
 				_exception.Data["Expected_node"] = "language";
 				_exception.Data["Found_node"] = _node.Name;
+				throw _exception;
 			}
 
 			_node = _node["translations"];
@@ -166,6 +164,10 @@ namespace DRATEVEL
 
 				_translations[_name.FirstChild.Value] = _value.FirstChild.Value;
 			}
+
+			// Registered only once the whole file has been read, so a file that fails to parse is
+			// read again by the next load.
+			_files[language.TwoLetterISOLanguageName] = _translations;
 		}
 
 		/// <summary>

@@ -41,8 +41,8 @@ namespace DRATEVEL
 		}
 
 		/// <summary>
-		/// Reparses the formatted message to print it; error items are printed as an exception
-		/// message and need the exception layout in their text.
+		/// Reparses the formatted message to print it; error items holding an exception are printed
+		/// as its message, other items line by line.
 		/// </summary>
 		private static void _DoWriteToConsole(string message)
 		{
@@ -53,7 +53,7 @@ namespace DRATEVEL
             arrlist = new ArrayList(message.Split('\n'));
 			item = new TraceLogFileItem(arrlist, ref i);
 			Console.Write(item.Time + ": ");
-            if (item.Type == TraceLogFileItem.ItemType.Error)
+            if (item.Type == TraceLogFileItem.ItemType.Error && item.IsException())
             {
                 Console.WriteLine("Error: " + item.GenerateExceptionInfo().Message);
                 return;

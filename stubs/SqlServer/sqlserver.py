@@ -3,7 +3,8 @@
 
 It speaks TDS 7.4 on 127.0.0.1 at the given port to Mono's SqlClient: PRELOGIN is answered
 without encryption, LOGIN7 with SQL credentials with a login acknowledgement, and each SQL batch
-is answered as done and appended to the log file, followed by a line "GO".
+is answered as done and appended to the log file, followed by a line "GO". Transaction requests
+are answered the same way and logged as BEGIN, COMMIT or ROLLBACK TRANSACTION.
 
     python3 sqlserver.py PORT LOGFILE
 """
@@ -12,7 +13,8 @@ import struct
 import sys
 import threading
 
-PRELOGIN, LOGIN7, SQL_BATCH, RESPONSE = 0x12, 0x10, 0x01, 0x04
+PRELOGIN, LOGIN7, SQL_BATCH, RESPONSE, TRANSACTION = 0x12, 0x10, 0x01, 0x04, 0x0E
+TRANSACTION_REQUESTS = {5: "BEGIN TRANSACTION", 7: "COMMIT TRANSACTION", 8: "ROLLBACK TRANSACTION"}
 TDS_7_4 = b"\x74\x00\x00\x04"
 log_lock = threading.Lock()
 
@@ -80,10 +82,14 @@ class TdsConnection(socketserver.BaseRequestHandler):
                     self.send(self.prelogin_answer())
                 elif kind == LOGIN7:
                     self.send(self.login_answer())
-                elif kind == SQL_BATCH:
-                    # The batch text follows the ALL_HEADERS block, whose first DWORD is its length.
+                elif kind in (SQL_BATCH, TRANSACTION):
+                    # The batch text or the request type follows the ALL_HEADERS block, whose first
+                    # DWORD is its length.
                     headers = struct.unpack("<I", payload[:4])[0]
-                    text = payload[headers:].decode("utf-16-le")
+                    if kind == SQL_BATCH:
+                        text = payload[headers:].decode("utf-16-le")
+                    else:
+                        text = TRANSACTION_REQUESTS[struct.unpack("<H", payload[headers:headers + 2])[0]]
                     with log_lock, open(self.server.log_file, "a", encoding="utf-8") as log:
                         log.write(text + "\nGO\n")
                     self.send(done())
