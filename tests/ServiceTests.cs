@@ -57,6 +57,7 @@ namespace Security.Tests
 				Hashtable state = service.Call("NIMServiceControl.GetServiceState");
 				Assert.Equal(0, state["Result"]);
 				Assert.Equal(1, state["State"]);
+				Assert.Equal(service.Port, new JaldeRix.MainServer(service.Dratevel).Port);
 				service.Call("GinaLogin.GetChallenge", "bob", "en");
 				service.Stop();
 				string trace = File.ReadAllText("service_trace.log");
@@ -126,9 +127,28 @@ namespace Security.Tests
 				AssertError(SNException.ErrorCodes.ChosenReadingMethodIsTooSimple, service.Call("CardActivation.CheckReadingMethod", "alice", "0,0:1,0:2,0:3,0:3,1:3,2:3,3:3,4:", "en"));
 				AssertError(SNException.ErrorCodes.ChosenReadingMethodIsTooSimple, service.Call("CardActivation.CheckReadingMethod", "alice", "0,0:1,0:2,0:3,0:", "en"));
 				Assert.Equal(0, service.Call("CardActivation.CheckReadingMethod", "alice", "0,0:4,0:4,3:", "en")["Result"]);
+				AssertError(SNException.ErrorCodes.ChosenReadingMethodIsTooSimple, service.Call("CardActivation.CheckReadingMethod", "alice", "5,3:6,3:7,3:8,3:", "en"));
 
 				Assert.Equal(0, service.Call("CardActivation.CheckReadingMethod", "bob", "0,0:1,0:2,0:3,0:", "en")["Result"]);
+				Assert.Equal(0, service.Call("CardActivation.CheckReadingMethod", "bob", "5,3:6,3:7,3:8,3:", "en")["Result"]);
 				AssertError(SNException.ErrorCodes.ChosenReadingMethodIsTooComplex, service.Call("CardActivation.CheckReadingMethod", "bob", "0,0:4,0:4,3:", "en"));
+			}
+		}
+
+		[Fact]
+		public void AlertSettingsMayHoldCommentsAndABadMailTemplateIsReportedAsSuch()
+		{
+			using (TestFolder folder = new TestFolder())
+			{
+				File.WriteAllText("alert.xml", "<settings><alert_user><!-- on the console --><console><active>true</active></console></alert_user></settings>");
+				Assert.IsType<JaldeRix.AlertOnConsole>(Assert.Single(new JaldeRix.Configuration(folder.Dratevel, "alert.xml").AlertUsers));
+
+				foreach (string template in new[] { "\r\nSubject=Card\r\n", "From=admin@example.com\r\nSubj\r\n" })
+				{
+					File.WriteAllText("mail.txt", template);
+					Exception e = Assert.Throws<Exception>(() => new JaldeRix.MailTemplate(folder.Dratevel, "mail.txt", null, null));
+					Assert.StartsWith("Invalid e-mail template file format.", e.Message);
+				}
 			}
 		}
 

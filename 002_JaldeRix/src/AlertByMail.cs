@@ -39,21 +39,25 @@ namespace JaldeRix
 				MailTemplate template = GetMailTemplate(card);
 				ADUser aduser = GetADUser(card);
 
-				SmtpClient sc = new SmtpClient(this._host);
-				if (this._authorize)
+				using (SmtpClient sc = new SmtpClient(this._host))
 				{
-					sc.Credentials = new NetworkCredential(this._username, this._password);
+					if (this._authorize)
+					{
+						sc.Credentials = new NetworkCredential(this._username, this._password);
+					}
+
+					MailAddress from = new MailAddress(template.From);
+					MailAddress to = new MailAddress(aduser.EMail, "xxx");
+
+					using (MailMessage msg = new MailMessage(from, to))
+					{
+						msg.Subject = template.Subject;
+						msg.Body = template.Body;
+
+						sc.Send(msg);
+					}
 				}
-
-				MailAddress from = new MailAddress(template.From);
-				MailAddress to = new MailAddress(aduser.EMail, "xxx");
-
-				MailMessage msg = new MailMessage(from, to);
-				msg.Subject = template.Subject;
-				msg.Body = template.Body;
-
-				sc.Send(msg);
-				} 
+			} 
 			catch (Exception e)
 			{
 				Exceptions.HandleException(e);

@@ -224,8 +224,8 @@ namespace JaldeRix
 
 						if (i == 0)
 						{
-							orgLeft = _left;
-							orgRight = _right;
+							orgLeft = left = _left;
+							orgRight = right = _right;
 							continue;
 						}
 

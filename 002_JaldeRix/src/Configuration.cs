@@ -82,6 +82,12 @@ namespace JaldeRix
 		{
 			for (XmlNode i = AlertUser.FirstChild; i != null; i = i.NextSibling)
 			{
+				if (i.NodeType != XmlNodeType.Element)
+				{
+					// Comments and other non-element nodes hold no alert user
+					continue;
+				}
+
 				string name = i.Name;
 
 				XmlNode isActive = GetXmlSubnode(i, "active");

@@ -91,8 +91,11 @@ namespace JaldeRix
 		{
 			// Read the file
 			Regex mRegex = new Regex("\r\n");
-			StreamReader sr = new StreamReader(FileName);
-			string content = sr.ReadToEnd();
+			string content;
+			using (StreamReader sr = new StreamReader(FileName))
+			{
+				content = sr.ReadToEnd();
+			}
 			string[] lines = mRegex.Split(content);
 			for (int i = 0; i < lines.Length; i++)
 			{
@@ -100,26 +103,26 @@ namespace JaldeRix
 				if (i == 0)
 				{
 					string from = "From=";
-					if (line.Substring(0, from.Length) == from)
+					if (line.StartsWith(from, StringComparison.Ordinal))
 					{
 						_from = line.Substring(from.Length, line.Length - from.Length);
 					}
 					else
 					{
-						throw new Exception("Invalid e-mail template file format. Expected '" + from + "' at the 1st line but " + line.Substring(0, from.Length) + " has been found.");
+						throw new Exception("Invalid e-mail template file format. Expected '" + from + "' at the 1st line but " + line.Substring(0, Math.Min(from.Length, line.Length)) + " has been found.");
 					}
 				}
 				else if (i == 1)
 				{
 					string subject = "Subject=";
-					if (line.Substring(0, subject.Length) == subject)
+					if (line.StartsWith(subject, StringComparison.Ordinal))
 					{
 						_subject = line.Substring(subject.Length, line.Length - subject.Length);
 						_subject = PrepareString(_subject);
 					}
 					else
 					{
-						throw new Exception("Invalid e-mail template file format. Expected '" + subject + "' at the 2nd line but " + line.Substring(0, subject.Length) + " has been found.");
+						throw new Exception("Invalid e-mail template file format. Expected '" + subject + "' at the 2nd line but " + line.Substring(0, Math.Min(subject.Length, line.Length)) + " has been found.");
 					}
 				}
 				else

@@ -39,9 +39,9 @@ namespace JaldeRix
 			: base(dratevel)
 		{
 			Nwc.XmlRpc.Logger.Delegate = new Nwc.XmlRpc.Logger.LoggerDelegate(WriteEntry);
-			int port = Convert.ToInt32(this.Dratevel.Configuration["settings"]["main"]["tcp"]["port"].InnerText);
+			Port = Convert.ToInt32(this.Dratevel.Configuration["settings"]["main"]["tcp"]["port"].InnerText);
 
-			Server = new Nwc.XmlRpc.XmlRpcServer(IPAddress.Loopback, port);
+			Server = new Nwc.XmlRpc.XmlRpcServer(IPAddress.Loopback, Port);
 			Server.SslEnabled = true;
 			Server.SslCertificate = Nwc.XmlRpc.XmlRpcServer.SslGetServerCertificate(
 				"Dratevel NIM",
