@@ -295,22 +295,27 @@ namespace DRATEVEL.NetworkIdentityManager
 		public void InitializeDirectoryTree()
 		{
 			string path = "WinNT://" + System.Environment.MachineName;
-			DirectoryEntry localMachine = new DirectoryEntry(path);
-			// Restricts enumeration of the machine's children to user objects.
-			localMachine.Children.SchemaFilter.Add("user");
-
-			// Create user items
-			foreach (System.DirectoryServices.DirectoryEntry child in localMachine.Children)
+			using (DirectoryEntry localMachine = new DirectoryEntry(path))
 			{
-				ADUser user = ADUser.GetUser(DRATEVEL.NetworkIdentityManager.Program.Dratevel, child.Path, null, ADItem.ProviderType.WinNT, null);
-				// Verify this users is not Help Underpriviledge
-				if (user.Name != "HelpAssistant")
+				// Restricts enumeration of the machine's children to user objects.
+				localMachine.Children.SchemaFilter.Add("user");
+
+				// Create user items
+				foreach (System.DirectoryServices.DirectoryEntry child in localMachine.Children)
 				{
-					// Skips names that start with "SUPPORT_" and have at least one more character.
-					// A name of exactly "SUPPORT_" is still listed.
-					if (!(user.Name.Length > 8 && user.Name.Substring(0, 8) == "SUPPORT_"))
+					using (child)
 					{
-						this.AddUserItem(user);
+						ADUser user = ADUser.GetUser(DRATEVEL.NetworkIdentityManager.Program.Dratevel, child.Path, null, ADItem.ProviderType.WinNT, null);
+						// Verify this users is not Help Underpriviledge
+						if (user.Name != "HelpAssistant")
+						{
+							// Skips names that start with "SUPPORT_" and have at least one more character.
+							// A name of exactly "SUPPORT_" is still listed.
+							if (!(user.Name.Length > 8 && user.Name.Substring(0, 8) == "SUPPORT_"))
+							{
+								this.AddUserItem(user);
+							}
+						}
 					}
 				}
 			}
@@ -323,13 +328,18 @@ namespace DRATEVEL.NetworkIdentityManager
 		public void LoadSecurityGroups ()
 		{
 			SNAPI.ActionProgress.Create(this.ParentForm);
-			SNAPI.ActionProgress.AddAction(i18n.GetText("Catching information from database"), i18n.GetText("Loading security groups"));
+			try
+			{
+				SNAPI.ActionProgress.AddAction(i18n.GetText("Catching information from database"), i18n.GetText("Loading security groups"));
 
-			this.SecurityGroups = Program.Dratevel.SecurityGroupsManager.GetAllSecurityGroups();
+				this.SecurityGroups = Program.Dratevel.SecurityGroupsManager.GetAllSecurityGroups();
 
-			UpdateSecurityGroupsMenu();
-			
-			SNAPI.ActionProgress.Destroy();
+				UpdateSecurityGroupsMenu();
+			}
+			finally
+			{
+				SNAPI.ActionProgress.Destroy();
+			}
 		}
 
 		private void deactivateCardToolStripMenuItem_Click(object sender, System.EventArgs e)
