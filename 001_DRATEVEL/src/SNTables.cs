@@ -2,142 +2,264 @@ using System;
 
 namespace DRATEVEL
 {
-	/// <summary>
-	/// Active card rows share id_card with tblCards as both primary and foreign key.
-	/// </summary>
-	public class SNActiveCardsTable : SNDataTable
-	{
-		public static string tableName = "tblActiveCards";
-		public static string cnIdCard = SNCardsTable.cnIdCard;
-		public static string cnIdSecurityGroup = "id_securitygroup";
-		public static string cnReadingMethod = "reading_method";
-		public static string cnSecurePhrase = "secure_phrase";
-		public static string cnLogins = "logins";
+    /// <summary>
+    /// Establishes a connection to the SQL server from the configuration and provides the table objects
+    /// of the database, which can also create the tables.
+    /// </summary>
+    public class SNTables : DratevelObject
+    {
+        #region Properties
 
-		public SNTableColumn IdCard;
-		public SNTableColumn IdSecurityGroup;
-		public SNTableColumn ReadingMethod;
-		public SNTableColumn SecurePhrase;
-		public SNTableColumn Logins;
+        /// <summary>
+        /// Our SQL DataBase object. This communicates with the database server, executes queries and so on.
+        /// </summary>
+        private SNDatabase _database;
 
-		public SNActiveCardsTable(SNTables tables, SNDatabase database)
-			: base(tableName, database)
-		{
-			// Must be built after tables.CardsTable exists, since the foreign key copies that
-			// column.
-			IdCard = Columns.AddForeignKey(this, tables.CardsTable.IdCard, null);
-			IdCard.PrimaryKey = true;
-			Columns.Add(IdSecurityGroup = new SNTableColumn(this, cnIdSecurityGroup, SNTableColumn.Type.Int, null));
-			Columns.Add(ReadingMethod = new SNTableColumn(this, cnReadingMethod, SNTableColumn.Type.CryptedString, null));
-			Columns.Add(SecurePhrase = new SNTableColumn(this, cnSecurePhrase, SNTableColumn.Type.CryptedString, null));
-			Columns.Add(Logins = new SNTableColumn(this, cnLogins, SNTableColumn.Type.Int, null));
-		}
-	};
+        /// <summary>
+        /// Table with the currently active cards. 
+        /// </summary>
+        private SNActiveCardsTable _activeCards;
 
-	/// <summary>
-	/// id_card here is a foreign key but not a primary key, so updates and deletes match on id_card
-	/// alone.
-	/// </summary>
-	public class SNActiveMTPCardsTable : SNDataTable
-	{
-		public SNTableColumn IdCard;
-		public SNTableColumn PasswordChanged;
-		public SNTableColumn CurrentStartingPoint;
-		public SNTableColumn StartingPositions;
+        /// <summary>
+        /// Table with the currently active MTP cards. 
+        /// </summary>
+        private SNActiveMTPCardsTable _activeMTPCards;
 
-		public SNActiveMTPCardsTable(SNTables tables, SNDatabase database)
-			: base("tblActiveMTPCards", database)
-		{
-			Columns.Add(IdCard = new SNTableColumn(this, "id_card", SNTableColumn.Type.Int, null));
-			IdCard.ForeignKey = tables.CardsTable.IdCard;
-			Columns.Add(PasswordChanged = new SNTableColumn(this, "passwordChanged", SNTableColumn.Type.DateTime, null));
-			// Stored encrypted, so the database column is text and values round-trip through Value
-			// as an int.
-			Columns.Add(CurrentStartingPoint = new SNTableColumn(this, "current_starting_point", SNTableColumn.Type.CryptedInt, null));
-			Columns.Add(StartingPositions = new SNTableColumn(this, "starting_positions", SNTableColumn.Type.CryptedString, null));
-		}
-	};
+        /// <summary>
+        /// Table with the currently active OTP cards. 
+        /// </summary>
+        private SNActiveOTPCardsTable _activeOTPCards;
 
-	public class SNActiveOTPCardsTable : SNDataTable
-	{
-		public static string cnIdCard = "id_card";
-		public static string cnStartingPositions = "starting_positions";
+        /// <summary>
+        /// Table of objects, that have assigned the security group.
+        /// </summary>
+        private SNAssignedObjectsTable _assignedObjects;
 
-		public SNTableColumn IdCard;
-		public SNTableColumn StartingPositions;
+        /// <summary>
+        /// Table with all cards.
+        /// </summary>
+        private SNCardsTable _cardsTable;
 
-		public SNActiveOTPCardsTable(SNTables tables, SNDatabase database)
-			: base("tblActiveOTPCards", database)
-		{
-			Columns.Add(IdCard = new SNTableColumn(this, cnIdCard, SNTableColumn.Type.Int, null));
-			IdCard.ForeignKey = tables.CardsTable.IdCard;
-			Columns.Add(StartingPositions = new SNTableColumn(this, cnStartingPositions, SNTableColumn.Type.CryptedString, null));
-		}
-	};
+        /// <summary>
+        /// Table with security groups.
+        /// </summary>
+        private SNSecurityGroupsTable _securityGroups;
 
-	public class SNAssignedObjectsTable : SNDataTable
-	{
-		public SNTableColumn IdObject;
-		public SNTableColumn IdSecurityGroup;
+        /// <summary>
+        /// table of the MTP security groups. 
+        /// </summary>
+        private SNSecurityMTPGroupsTable _securityMTPGroups;
 
-		public SNAssignedObjectsTable(SNTables tables, SNDatabase database)
-			: base("tblObjects", database)
-		{
-			// Object id is a byte array stored as Base64 text; CreateSQLTable gives it no PRIMARY
-			// KEY clause.
-			Columns.Add(IdObject = new SNTableColumn(this, "id_object", SNTableColumn.Type.ByteArray, null));
-			IdObject.PrimaryKey = true;
-			Columns.Add(IdSecurityGroup = new SNTableColumn(this, "id_securitygroup", SNTableColumn.Type.Int, null));
-		}
-	};
+        /// <summary>
+        /// Table of the OTP security groups
+        /// </summary>
+        private SNSecurityOTPGroupsTable _securityOTPGroups;
 
-	/// <summary>
-	/// Root card table; other card tables reference its id_card column.
-	/// </summary>
-	public class SNCardsTable : SNDataTable
-	{
-		public static string tableName = "tblCards";
+        /// <summary>
+        /// Table of hidden users.
+        /// </summary>
+        private SNHiddenUsers _hiddenUsers;
 
-		public static string cnIdCard = "id_card";
-		public static string cnIdUser = "id_user";
-		public static string cnContent = "content";
-		public static string cnSecureCode = "secure_code";
-		public static string cnFlags = "flags";
-		public static string cnStatus = "status";
-		public static string cnImported = "imported";
-		public static string cnAssigned = "assigned";
-		public static string cnActivated = "activated";
-		public static string cnExpired = "expired";
-		public static string cnPrintedCount = "printed_count";
+        /// <summary>
+        /// Our SQL DataBase object. This communicates with the database server, executes queries and so on.
+        /// </summary>
+        internal SNDatabase Database
+        {
+            get { return _database; }
+            set { _database = value; }
+        }
 
-		public SNTableColumn IdCard;
-		public SNTableColumn IdUser;
-		public SNTableColumn Content;
-		public SNTableColumn SecureCode;
-		public SNTableColumn Flags;
-		public SNTableColumn Status;
-		public SNTableColumn Imported;
-		public SNTableColumn Assigned;
-		public SNTableColumn Activated;
-		public SNTableColumn Expired;
-		public SNTableColumn PrintedCount;
+        /// <summary>
+        /// Table with the currently active cards. 
+        /// </summary>
+        internal SNActiveCardsTable ActiveCards
+        {
+            get { return _activeCards; }
+            private set { _activeCards = value; }
+        }
 
-		public SNCardsTable(SNTables tables, SNDatabase database)
-			: base(tableName, database)
-		{
-			Columns.Add(IdCard = new SNTableColumn(this, cnIdCard, SNTableColumn.Type.Int, null));
-			IdCard.PrimaryKey = true;
-			// User id is a byte array stored as Base64 text.
-			Columns.Add(IdUser = new SNTableColumn(this, cnIdUser, SNTableColumn.Type.ByteArray, null));
-			Columns.Add(Content = new SNTableColumn(this, cnContent, SNTableColumn.Type.CryptedString, null));
-			Columns.Add(SecureCode = new SNTableColumn(this, cnSecureCode, SNTableColumn.Type.CryptedString, null));
-			Columns.Add(Flags = new SNTableColumn(this, cnFlags, SNTableColumn.Type.CryptedString, null));
-			Columns.Add(Status = new SNTableColumn(this, cnStatus, SNTableColumn.Type.Int, null));
-			Columns.Add(Imported = new SNTableColumn(this, cnImported, SNTableColumn.Type.DateTime, null));
-			Columns.Add(Assigned = new SNTableColumn(this, cnAssigned, SNTableColumn.Type.DateTime, null));
-			Columns.Add(Activated = new SNTableColumn(this, cnActivated, SNTableColumn.Type.DateTime, null));
-			Columns.Add(Expired = new SNTableColumn(this, cnExpired, SNTableColumn.Type.DateTime, null));
-			Columns.Add(PrintedCount = new SNTableColumn(this, cnPrintedCount, SNTableColumn.Type.Int, null));
-		}
-	};
+        /// <summary>
+        /// Table with the currently active MTP cards. 
+        /// </summary>
+        internal SNActiveMTPCardsTable ActiveMTPCards
+        {
+            get { return _activeMTPCards; }
+            private set { _activeMTPCards = value; }
+        }
+
+        /// <summary>
+        /// Table with the currently active OTP cards. 
+        /// </summary>
+        internal SNActiveOTPCardsTable ActiveOTPCards
+        {
+            get { return _activeOTPCards; }
+            private set { _activeOTPCards = value; }
+        }
+
+        /// <summary>
+        /// Table of the assigned objects. 
+        /// </summary>
+        internal SNAssignedObjectsTable AssignedObjects
+        {
+            get { return _assignedObjects; }
+            private set { _assignedObjects = value; }
+        }
+
+        /// <summary>
+        /// Table with all cards.
+        /// </summary>
+        internal SNCardsTable CardsTable
+        {
+            get { return _cardsTable; }
+            private set { _cardsTable = value; }
+        }
+
+        /// <summary>
+        /// Table with security groups.
+        /// </summary>
+        internal SNSecurityGroupsTable SecurityGroups
+        {
+            get { return _securityGroups; }
+            private set { _securityGroups = value; }
+        }
+
+        /// <summary>
+        /// Table with security MTP groups.
+        /// </summary>
+        internal SNSecurityMTPGroupsTable SecurityMTPGroups
+        {
+            get { return _securityMTPGroups; }
+            private set { _securityMTPGroups = value; }
+        }
+
+        /// <summary>
+        /// Table with security OTP groups.
+        /// </summary>
+        internal SNSecurityOTPGroupsTable SecurityOTPGroups
+        {
+            get { return _securityOTPGroups; }
+            private set { _securityOTPGroups = value; }
+        }
+
+        /// <summary>
+        /// Table of hidden users. 
+        /// </summary>
+        internal SNHiddenUsers HiddenUsers
+        {
+            get { return _hiddenUsers; }
+            private set { _hiddenUsers = value; }
+        }
+        #endregion
+
+        /// <summary>
+        /// By using the main database settings, we create a ConnectionString.
+        /// </summary>
+        private string GetConnectionString()
+        {
+            SNConfiguration conf = Dratevel.Configuration;
+            System.Data.SqlClient.SqlConnectionStringBuilder builder = new System.Data.SqlClient.SqlConnectionStringBuilder();
+
+            string serverName = conf["settings"]["main"]["database"]["server_name"].InnerText;
+            string serverType = conf["settings"]["main"]["database"]["server_type"].InnerText;
+            if (SNDatabase.IsIPAddress(serverName))
+            {
+                builder.DataSource = serverName.Replace(':', ',');
+            }
+            else
+            {
+                // A host name is treated as a named instance, written as server\instance, with
+                // server_type used as the instance name.
+                builder.DataSource = serverName + "\\" + serverType;
+            }
+            // The catalog name is fixed and does not come from configuration.
+            builder.InitialCatalog = "DRATEVEL_NIM";
+            // Windows integrated security is used, so the connection runs as the process account
+            // and no credentials are stored.
+            builder.IntegratedSecurity = true;
+            // Pooling is off, so a reconnect after a settings change opens a new physical
+            // connection instead of reusing a pooled one with the old settings.
+            builder.Pooling = false;
+
+            return builder.ConnectionString;
+        }
+
+        /// <summary>
+        /// Using the server name and type, changes the dratevel configuration and attempts to reconnect.
+        /// </summary>
+        public void ChangeDBConnectionSettings(string serverName, string serverType)
+        {
+            var conf = Dratevel.Configuration;
+            // The new values are written into the configuration before Reconnect, because
+            // GetConnectionString reads them back from there.
+            conf["settings"]["main"]["database"]["server_name"].InnerText = serverName;
+            conf["settings"]["main"]["database"]["server_type"].InnerText = serverType;
+            Reconnect();
+        }
+
+        /// <summary>
+        /// Reconnects the database with the configured settings.
+        /// </summary>
+        protected void Reconnect()
+        {
+            Database.Reconnect(GetConnectionString());
+        }
+
+        /// <summary>
+        /// Creates the database object (without a connection string on the first run) and the table objects.
+        /// </summary>
+        internal SNTables(SNAPI dratevel) : base(dratevel)
+        {
+            // On the first run there are no server settings yet, so the database object is created
+            // without a connection string. GetConnectionString would fail to read the missing
+            // entries.
+            if (dratevel.IsFirstRun())
+            {
+                this.Database = new SNDatabase(null);
+            }
+            else
+            {
+                this.Database = new SNDatabase(GetConnectionString());
+            }
+            // The order matters. SecurityGroups must be created before SecurityMTPGroups and
+            // SecurityOTPGroups, whose constructors link foreign keys to it.
+            CardsTable = new SNCardsTable(this, this.Database);
+            ActiveCards = new SNActiveCardsTable(this, this.Database);
+            ActiveMTPCards = new SNActiveMTPCardsTable(this, this.Database);
+            ActiveOTPCards = new SNActiveOTPCardsTable(this, this.Database);
+            SecurityGroups = new SNSecurityGroupsTable(this, this.Database);
+            AssignedObjects = new SNAssignedObjectsTable(this, this.Database);
+            SecurityMTPGroups = new SNSecurityMTPGroupsTable(this, this.Database);
+            SecurityOTPGroups = new SNSecurityOTPGroupsTable(this, this.Database);
+            HiddenUsers = new SNHiddenUsers(this, this.Database);
+        }
+
+        /// <summary>
+        /// create tables for.
+        /// 
+        /// The Cards database.
+        /// The ActiveCards database
+        /// The ActiveMTPCards database
+        /// The ActiveOTPCards database
+        /// The SecurityGroups database
+        /// The AssignedObjects database
+        /// The SecurityMTPGroups database
+        /// The SecurityOTPGroups database
+        /// The HiddenUsers Database
+        /// 
+        /// </summary>
+        public void CreateDBTables()
+        {
+            // The tables are created in a fixed order. The MTP and OTP group tables come after
+            // SecurityGroups, which their foreign keys reference.
+            CardsTable.CreateSQLTable();
+            ActiveCards.CreateSQLTable();
+            ActiveMTPCards.CreateSQLTable();
+            ActiveOTPCards.CreateSQLTable();
+            SecurityGroups.CreateSQLTable();
+            AssignedObjects.CreateSQLTable();
+            SecurityMTPGroups.CreateSQLTable();
+            SecurityOTPGroups.CreateSQLTable();
+            HiddenUsers.CreateSQLTable();
+        }
+    }
 }
