@@ -76,7 +76,7 @@ namespace Security.Tests
 				first.IncrementPrintedCnt();
 				cards.ExpireCard(second);
 				cards.DeleteCard(first);
-				Assert.Throws<Exception>(() => cards.IncrementPritedCounter(NewCard(folder.Dratevel, 1)));
+				Assert.Throws<Exception>(() => cards.IncrementPrintedCounter(NewCard(folder.Dratevel, 1)));
 
 				CardsManager reopened = folder.Open().CardsManager;
 				Assert.Equal(2, reopened.GetCard(1).PrintedCount);

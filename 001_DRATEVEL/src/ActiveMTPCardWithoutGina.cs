@@ -83,13 +83,13 @@ namespace DRATEVEL
 			int startingColumn,
 			int currentRow,
 			DateTime passwordChanged,
-			int rowAllerted)
+			int rowAlerted)
 			: base(readingMethod, securePhrase)
 		{
 			StartingColumn = startingColumn;
 			CurrentRow = currentRow;
 			PasswordChanged = passwordChanged;
-			RowAlerted = rowAllerted;
+			RowAlerted = rowAlerted;
 		}
 
 		public ActiveMTPCardWithoutGina()

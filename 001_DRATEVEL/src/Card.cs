@@ -110,7 +110,7 @@ namespace DRATEVEL
 		{
 			// The increment goes through CardsManager. PrintedCount on this object is not changed
 			// here.
-			Dratevel.CardsManager.IncrementPritedCounter(this);
+			Dratevel.CardsManager.IncrementPrintedCounter(this);
 		}
 		
 		/// <summary>

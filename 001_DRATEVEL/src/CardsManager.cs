@@ -145,7 +145,7 @@ namespace DRATEVEL
             return cards;
         }
 
-        public void IncrementPritedCounter(Card card)
+        public void IncrementPrintedCounter(Card card)
         {
             // The check uses reference equality on the in-memory list, so a Card built elsewhere
             // with the same ID is rejected.

@@ -13,7 +13,7 @@ namespace DRATEVEL {
         private string _name;
         private string _sqlDataType;
         private DatabaseTable _belongsTo;
-        private Contraints _contr;
+        private Constraints _constraints;
 
         /// <summary>
         /// pars carries extra data needed by encrypted columns; plain columns ignore it.
@@ -32,25 +32,25 @@ namespace DRATEVEL {
             }
         }
 
-        public Contraints ColumnConstraints {
+        public Constraints ColumnConstraints {
             get {
-                return _contr;
+                return _constraints;
             }
 
             private set {
-                _contr = value;
+                _constraints = value;
             }
         }
 
         public DBColumn(string parameterName,
                         string name,
                         string sqlDataType,
-                        Contraints contraints) {
+                        Constraints constraints) {
 
             this.ParameterName = parameterName;
             this.Name = name;
             this.SQLDataType = sqlDataType;
-            this.ColumnConstraints = contraints;
+            this.ColumnConstraints = constraints;
         }
 
         public string ParameterName {
@@ -81,7 +81,7 @@ namespace DRATEVEL {
         /// <summary>
         /// Bit flags, each a power of two, so they can be combined with |.
         /// </summary>
-        public enum Contraints : int {
+        public enum Constraints : int {
             None = 0,
             PrimaryKey = 1,
             NotNull = 2,

@@ -10,7 +10,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_activated : DBColumn {
         public DBColumn_activated() :
-            base("@activated", "activated", "datetime", Contraints.None) {
+            base("@activated", "activated", "datetime", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -8,7 +8,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_alertBeforeParameter : DBColumn {
         public DBColumn_alertBeforeParameter() :
-            base("@alertBefore", "alert_before", "int", Contraints.None) {
+            base("@alertBefore", "alert_before", "int", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_cardId : DBColumn {
         public DBColumn_cardId() :
-            base("@idCard", "id_card", "int", Contraints.PrimaryKey) {
+            base("@idCard", "id_card", "int", Constraints.PrimaryKey) {
         }
 
         public override IDbDataParameter CreateDbParameter(SqlCommand sqlCommand,

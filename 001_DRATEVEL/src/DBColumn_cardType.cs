@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_cardType : DBColumn {
         public DBColumn_cardType() :
-            base("@cardType", "card_type", "int", Contraints.NotNull) {
+            base("@cardType", "card_type", "int", Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_color : DBColumn {
         public DBColumn_color() :
-            base("@color", "color", "text", Contraints.None) {
+            base("@color", "color", "text", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

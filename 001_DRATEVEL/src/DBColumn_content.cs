@@ -8,7 +8,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_content : DBColumn {
         public DBColumn_content() :
-            base("@content", "content", "text", Contraints.NotNull) { }
+            base("@content", "content", "text", Constraints.NotNull) { }
 
         /// <summary>
         /// pars must hold the entropy and the scope, as required by CreateCryptedStringDbParameter.

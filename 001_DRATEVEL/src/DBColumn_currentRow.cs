@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_currentRow : DBColumn {
         public DBColumn_currentRow() :
-            base("@currentRow", "current_row", "int", Contraints.NotNull) {
+            base("@currentRow", "current_row", "int", Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(

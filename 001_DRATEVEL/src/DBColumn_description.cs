@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_description : DBColumn {
         public DBColumn_description() :
-            base("@description", "description", "text", Contraints.None) {
+            base("@description", "description", "text", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

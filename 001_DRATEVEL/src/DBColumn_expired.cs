@@ -10,7 +10,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_expired : DBColumn {
         public DBColumn_expired() :
-            base("@expired", "expired", "datetime", Contraints.None) {
+            base("@expired", "expired", "datetime", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -8,7 +8,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_flags : DBColumn {
         public DBColumn_flags() :
-            base("@flags", "flags", "text", Contraints.NotNull) {
+            base("@flags", "flags", "text", Constraints.NotNull) {
         }
 
         /// <summary>

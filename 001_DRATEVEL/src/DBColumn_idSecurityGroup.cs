@@ -10,8 +10,8 @@ namespace DRATEVEL {
     public class DBColumn_idSecurityGroup : DBColumn {
         public DBColumn_idSecurityGroup() :
             base("@idSecurityGroup", "id_securitygroup", "int",
-                   Contraints.PrimaryKey | Contraints.NotNull | 
-                                                      Contraints.Identity) { }
+                   Constraints.PrimaryKey | Constraints.NotNull | 
+                                                      Constraints.Identity) { }
 
         public override IDbDataParameter CreateDbParameter(
                                                     SqlCommand sqlCommand, 

@@ -10,7 +10,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_imported : DBColumn {
         public DBColumn_imported() :
-            base("@imported", "imported", "datetime", Contraints.None) {
+            base("@imported", "imported", "datetime", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

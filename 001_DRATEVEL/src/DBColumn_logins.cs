@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_logins : DBColumn {
         public DBColumn_logins() :
-            base("@logins", "logins", "int", Contraints.NotNull) {
+            base("@logins", "logins", "int", Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(

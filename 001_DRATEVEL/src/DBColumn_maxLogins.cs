@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_maxLogins : DBColumn {
         public DBColumn_maxLogins() :
-            base("@maxLogins", "max_logins", "int", Contraints.NotNull) {
+            base("@maxLogins", "max_logins", "int", Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(

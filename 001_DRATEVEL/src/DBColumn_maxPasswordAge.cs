@@ -10,7 +10,7 @@ namespace DRATEVEL {
     public class DBColumn_maxPasswordAge : DBColumn {
         public DBColumn_maxPasswordAge() :
             base("@maxPasswordAge", "max_password_age", "int", 
-                                                    Contraints.NotNull) {
+                                                    Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_name : DBColumn {
         public DBColumn_name() :
-            base("@name", "name", "text", Contraints.NotNull) { }
+            base("@name", "name", "text", Constraints.NotNull) { }
 
         public override IDbDataParameter CreateDbParameter(
                                             SqlCommand sqlCommand, 

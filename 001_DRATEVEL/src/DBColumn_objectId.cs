@@ -11,7 +11,7 @@ namespace DRATEVEL {
     public class DBColumn_objectId : DBColumn {
         public DBColumn_objectId() :
             base("@idObject", "id_object", "varchar(50)", 
-                                        Contraints.PrimaryKey) {
+                                        Constraints.PrimaryKey) {
         }
 
         public override IDbDataParameter CreateDbParameter(

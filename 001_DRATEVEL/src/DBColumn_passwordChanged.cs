@@ -11,7 +11,7 @@ namespace DRATEVEL {
     public class DBColumn_passwordChanged : DBColumn {
         public DBColumn_passwordChanged() :
             base("@passwordChanged", "passwordChanged", "datetime", 
-                                                Contraints.None) {
+                                                Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_printedCnt : DBColumn {
         public DBColumn_printedCnt() :
-            base("@printedCnt", "printed_count", "int", Contraints.NotNull){
+            base("@printedCnt", "printed_count", "int", Constraints.NotNull){
         }
 
         public override IDbDataParameter CreateDbParameter(

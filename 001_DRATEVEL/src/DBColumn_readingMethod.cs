@@ -9,7 +9,7 @@ namespace DRATEVEL {
     public class DBColumn_readingMethod : DBColumn {
         public DBColumn_readingMethod() :
             base("@readingMethod", "reading_method", "text",
-                                        Contraints.NotNull) { }
+                                        Constraints.NotNull) { }
 
         /// <summary>
         /// value must be a string; pars must carry the entropy and then the scope.

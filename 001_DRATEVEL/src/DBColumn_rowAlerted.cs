@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_rowAlerted : DBColumn {
         public DBColumn_rowAlerted() :
-            base("@rowAlerted", "row_alterted", "int", Contraints.NotNull) {
+            base("@rowAlerted", "row_alterted", "int", Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(

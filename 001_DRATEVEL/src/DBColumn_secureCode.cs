@@ -8,7 +8,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_secureCode : DBColumn {
         public DBColumn_secureCode() :
-            base("@secure_code", "secure_code", "text", Contraints.NotNull) {
+            base("@secure_code", "secure_code", "text", Constraints.NotNull) {
         }
 
         /// <summary>

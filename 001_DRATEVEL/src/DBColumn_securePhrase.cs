@@ -8,7 +8,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_securePhrase : DBColumn {
         public DBColumn_securePhrase() :
-            base("@securePhrase", "secure_phrase", "text", Contraints.None) {
+            base("@securePhrase", "secure_phrase", "text", Constraints.None) {
         }
 
         /// <summary>

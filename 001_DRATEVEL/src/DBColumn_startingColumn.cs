@@ -11,7 +11,7 @@ namespace DRATEVEL {
     public class DBColumn_startingColumn : DBColumn {
         public DBColumn_startingColumn() :
             base("@startingColumn", "starting_column", "text", 
-                                                    Contraints.NotNull) { }
+                                                    Constraints.NotNull) { }
 
         public override IDbDataParameter CreateDbParameter(
                                             SqlCommand sqlCommand, 

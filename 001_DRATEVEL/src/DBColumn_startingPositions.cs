@@ -10,7 +10,7 @@ namespace DRATEVEL {
     public class DBColumn_startingPositions : DBColumn {
         public DBColumn_startingPositions() :
             base("@startingPositions", "starting_positions", "text", 
-                                                    Contraints.NotNull) {
+                                                    Constraints.NotNull) {
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_status : DBColumn {
         public DBColumn_status() :
-            base("@status", "status", "int", Contraints.NotNull) {
+            base("@status", "status", "int", Constraints.NotNull) {
         }
 
         public override IDbDataParameter CreateDbParameter(SqlCommand sqlCommand,

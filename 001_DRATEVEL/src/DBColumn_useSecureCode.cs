@@ -9,7 +9,7 @@ namespace DRATEVEL {
     /// </summary>
     public class DBColumn_useSecureCode : DBColumn {
         public DBColumn_useSecureCode() :
-            base("@useSecureCode", "use_secure_code", "int", Contraints.NotNull){
+            base("@useSecureCode", "use_secure_code", "int", Constraints.NotNull){
         }
 
         public override IDbDataParameter CreateDbParameter(

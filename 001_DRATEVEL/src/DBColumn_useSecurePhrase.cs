@@ -10,7 +10,7 @@ namespace DRATEVEL {
     public class DBColumn_useSecurePhrase : DBColumn {
         public DBColumn_useSecurePhrase() :
             base("@useSecurePhrase", "use_secure_phrase", "int", 
-                                                    Contraints.NotNull){
+                                                    Constraints.NotNull){
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -10,7 +10,7 @@ namespace DRATEVEL
     public class DBColumn_userId : DBColumn
     {
         public DBColumn_userId() :
-            base("@idUser", "id_user", "text", Contraints.None) {
+            base("@idUser", "id_user", "text", Constraints.None) {
         }
 
         public override IDbDataParameter CreateDbParameter(

@@ -16,7 +16,7 @@ namespace DRATEVEL
                 {
                         return ProcedureHeader() + BeginProcedureBody()
                                 + "UPDATE " + DBTables.ActiveMTPCards.DBName + " \n"
-                                + " SET " + DBTables.ActiveMTPCards.CurrenRow.Name + "=" + DBTables.ActiveMTPCards.CurrenRow.Name + " + 1, \n\t"
+                                + " SET " + DBTables.ActiveMTPCards.CurrentRow.Name + "=" + DBTables.ActiveMTPCards.CurrentRow.Name + " + 1, \n\t"
                                 + DBTables.ActiveMTPCards.PasswordChanged.Name + "=" + DBTables.ActiveMTPCards.PasswordChanged.ParameterName + " \n"
                                 + " WHERE " + DBTables.ActiveMTPCards.CardId.Name + " = " + DBTables.Cards.CardId.ParameterName + ";\n"
                                 + EndProcedureBody();

@@ -39,7 +39,7 @@ namespace DRATEVEL
                     " INSERT INTO " + DBTables.ActiveMTPCards.DBName + " VALUES( \n  " +
                         DBTables.Cards.CardId.ParameterName + ", \n  " +
                         DBTables.ActiveMTPCards.StartingColumn.ParameterName + ", \n  " +
-                        DBTables.ActiveMTPCards.CurrenRow.ParameterName + ", \n  " +
+                        DBTables.ActiveMTPCards.CurrentRow.ParameterName + ", \n  " +
                         DBTables.ActiveMTPCards.PasswordChanged.ParameterName + ", \n  " +
                         DBTables.ActiveMTPCards.RowAlerted.ParameterName + "); \n" +
                 this.EndProcedureBody();

@@ -25,7 +25,7 @@ namespace DRATEVEL
                 this.ProcedureHeader() +
                 this.BeginProcedureBody() +
                     " UPDATE " + DBTables.ActiveMTPCards.DBName + " SET \n" +
-                    "\t" + DBTables.ActiveMTPCards.CurrenRow.Name + " = " + DBTables.ActiveMTPCards.CurrenRow.ParameterName + ", \n" +
+                    "\t" + DBTables.ActiveMTPCards.CurrentRow.Name + " = " + DBTables.ActiveMTPCards.CurrentRow.ParameterName + ", \n" +
                     "\t" + DBTables.ActiveMTPCards.StartingColumn.Name + " = " + DBTables.ActiveMTPCards.StartingColumn.ParameterName + ", \n" +
                     "\t" + DBTables.ActiveMTPCards.RowAlerted.Name + " = " + DBTables.ActiveMTPCards.RowAlerted.ParameterName + ", \n" +
                     "\t" + DBTables.ActiveMTPCards.PasswordChanged.Name + " = " + DBTables.ActiveMTPCards.PasswordChanged.ParameterName + "\n" +

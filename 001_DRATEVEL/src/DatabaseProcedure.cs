@@ -31,17 +31,17 @@ namespace DRATEVEL {
         }
 
         /// <summary>
-        /// When IgnoreExcpetion is true, errors from the DROP, such as the procedure not existing,
+        /// When IgnoreException is true, errors from the DROP, such as the procedure not existing,
         /// are swallowed.
         /// </summary>
         public virtual void Drop(SqlCommand sqlCommand,
-                                 bool IgnoreExcpetion,
+                                 bool IgnoreException,
                                  params object[] pars) {
             try {
                 sqlCommand.CommandText = GetDropTableCommand();
                 sqlCommand.ExecuteNonQuery();
             } catch (Exception e) {
-                if (!IgnoreExcpetion) {
+                if (!IgnoreException) {
                     throw e;
                 }
             }

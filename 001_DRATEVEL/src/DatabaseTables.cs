@@ -74,10 +74,10 @@ namespace DRATEVEL {
 
                 tempString += column.Name + " " + column.SQLDataType;
 
-                if ((column.ColumnConstraints & DBColumn.Contraints.NotNull) != 0) {
+                if ((column.ColumnConstraints & DBColumn.Constraints.NotNull) != 0) {
                     tempString += " NOT NULL";
                 }
-                if ((column.ColumnConstraints & DBColumn.Contraints.Identity) != 0) {
+                if ((column.ColumnConstraints & DBColumn.Constraints.Identity) != 0) {
                     tempString += " IDENTITY";
                 }
             }
@@ -93,7 +93,7 @@ namespace DRATEVEL {
         /// <summary>
         /// Emits one PRIMARY KEY clause per key column, each followed by a comma.
         /// </summary>
-        private string GetEndingContraintString(DBColumn column) {
+        private string GetEndingConstraintString(DBColumn column) {
             string tempString = "";
 
             foreach (DBColumn pkcolumn in PrimaryKeys) {
@@ -117,7 +117,7 @@ namespace DRATEVEL {
             }
 
             foreach (DBColumn column in columns) {
-                sqlCommand.CommandText += GetEndingContraintString(column);
+                sqlCommand.CommandText += GetEndingConstraintString(column);
             }
 
             sqlCommand.CommandText += ");";
@@ -270,14 +270,14 @@ namespace DRATEVEL {
             : base("tblActiveMTPCards") {
             AddColumn(CardId, true);
             AddColumn(StartingColumn, false);
-            AddColumn(CurrenRow, false);
+            AddColumn(CurrentRow, false);
             AddColumn(PasswordChanged, false);
             AddColumn(RowAlerted, false);
         }
 
         public DBColumn_cardId CardId = DBTables.Cards.CardId;
         public DBColumn_startingColumn StartingColumn = new DBColumn_startingColumn();
-        public DBColumn_currentRow CurrenRow = new DBColumn_currentRow();
+        public DBColumn_currentRow CurrentRow = new DBColumn_currentRow();
         public DBColumn_rowAlerted RowAlerted = new DBColumn_rowAlerted();
         public DBColumn_passwordChanged PasswordChanged = new DBColumn_passwordChanged();
        

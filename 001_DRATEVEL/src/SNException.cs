@@ -193,13 +193,13 @@ namespace DRATEVEL
 		///     Returns error messages for defined errors and modules.
 		/// </summary>
 		/// <param name="module">Module</param>
-		/// <param name="errorCodes">Error code</param>
+		/// <param name="errorCode">Error code</param>
 		/// <returns>Translated error message</returns>
-		public static string GetErrorMessage(Modules module, ErrorCodes errorCodes)
+		public static string GetErrorMessage(Modules module, ErrorCodes errorCode)
 		{
 			// Every message is requested with a null language, and i18n.GetText then returns the
 			// English text unchanged, whatever the current language is.
-			switch(errorCodes)
+			switch(errorCode)
 			{
 				case ErrorCodes.InvalidParametersForLDAPProvider:
 					return i18n.GetText("The parameters for LDAP provider are invalid!", null);
