@@ -22,11 +22,11 @@ namespace DRATEVEL
                                 + "\t\t"+DBTables.ActiveMTPCards.DBName+", \n"
                                 + "\t\t"+DBTables.MTPSecurityGroups.DBName+" \n"
                                 + "\t  WHERE \n"
-                                + "\t\t"+DBTables.Cards.DBName+"."+DBTables.Cards.Status.Name+" = "+2+" AND \n"
+                                + "\t\t"+DBTables.Cards.DBName+"."+DBTables.Cards.Status.Name+" = "+(int)Card.CardStatus.Activated+" AND \n"
                                 + "\t\t"+DBTables.Cards.DBName+"."+DBTables.Cards.CardId.Name+" = "+DBTables.ActiveCards.DBName+"."+DBTables.ActiveCards.CardId.Name+" AND \n"
                                 + "\t\t"+DBTables.ActiveMTPCards.DBName+"."+DBTables.ActiveMTPCards.CardId.Name+" = "+DBTables.ActiveCards.DBName+"."+DBTables.ActiveCards.CardId.Name+" AND \n"
                                 + "\t\t"+DBTables.SecurityGroups.DBName+"."+DBTables.SecurityGroups.IdSecurityGroup.Name+" = "+DBTables.ActiveCards.DBName+"."+DBTables.ActiveCards.IdSecurityGroup.Name+" AND \n"
-                                + "\t\t"+DBTables.SecurityGroups.DBName+"."+DBTables.SecurityGroups.CardType.Name+" = "+0+" AND \n"
+                                + "\t\t"+DBTables.SecurityGroups.DBName+"."+DBTables.SecurityGroups.CardType.Name+" = "+(int)SecurityGroup.TypeOfCard.MTP_GINA+" AND \n"
                                 + "\t\t"+DBTables.MTPSecurityGroups.DBName+"."+DBTables.MTPSecurityGroups.IdSecurityGroup.Name+" = "+DBTables.SecurityGroups.DBName+"."+DBTables.SecurityGroups.IdSecurityGroup.Name+" AND \n"
                                 + "\t\t"+DBTables.ActiveMTPCards.DBName+"."+DBTables.ActiveMTPCards.PasswordChanged.Name+" + "+DBTables.MTPSecurityGroups.DBName+"."+DBTables.MTPSecurityGroups.MaxPasswordAge.Name+" < "+DBTables.ActiveMTPCards.PasswordChanged.ParameterName+" \n"
                                 + EndProcedureBody();
