@@ -51,9 +51,7 @@ namespace DRATEVEL
 					}
 				}
 					
-				ADGroup newGroup = new ADGroup(Dratevel, Path, listView, Provider, AdditionalInfo);
-				
-				return newGroup;
+				return new ADGroup(Dratevel, Path, listView, Provider, AdditionalInfo);
 			}
 		}
 		

@@ -41,7 +41,7 @@ namespace DRATEVEL
 		private ProviderType _provider = ProviderType.LDAP;
 		private object _additionalInfo = null;
 		private string _guid;
-		private byte[] _secureId = null;
+		private byte[] _sid = null;
 		#endregion
 
 		/// <summary>
@@ -70,8 +70,8 @@ namespace DRATEVEL
 
 		public byte[] SID
 		{
-			get { return _secureId; }
-			private set { _secureId = value; }
+			get { return _sid; }
+			private set { _sid = value; }
 		}
 
 		public string Guid
@@ -296,8 +296,7 @@ namespace DRATEVEL
 		}
 		
 		/// <summary>
-		/// When unique is true, an item whose Path already appears in the list is skipped. The flag
-		/// named isUnique is actually true when a duplicate was found.
+		/// When unique is true, an item whose Path already appears in the list is skipped.
 		/// </summary>
 		public static void AddItemToList(ref ArrayList list, ADItem item, bool unique)
 		{
@@ -307,16 +306,16 @@ namespace DRATEVEL
 			}
 			else
 			{
-				bool isUnique = false;
+				bool isDuplicate = false;
 				foreach(ADItem i in list)
 				{
 					if (i.Path == item.Path)
 					{
-						isUnique = true;
+						isDuplicate = true;
 						break;
 					}
 				}
-				if (!isUnique)
+				if (!isDuplicate)
 					list.Add(item);
 			}
 		}

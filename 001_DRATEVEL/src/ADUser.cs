@@ -213,12 +213,12 @@ namespace DRATEVEL
 		/// </summary>
 		public static string ConvertSIDToString(byte []SID)
 		{
-			string path = "";
+			string escaped = "";
 			foreach (byte b in SID)
 			{
-				path += "\\" + b.ToString("X2");
+				escaped += "\\" + b.ToString("X2");
 			}
-			return path;
+			return escaped;
 		}
 
 		public static ADUser GetUser(SNAPI Dratevel, byte []SID, ProviderType provider, object AdditionalInfo)
@@ -441,18 +441,16 @@ namespace DRATEVEL
 				this.DeactivateCard();
 			ActiveCard activeCard = null;
 			System.Collections.Generic.List<Card> cards = this.Dratevel.CardsManager.GetCards(this);
-			// The flag means the opposite of its name: it stays true only when none of the user's
-			// cards is already Activated.
-			bool isOtherCardActivated = true;
+			bool noCardActivated = true;
 			foreach (Card chkCard in cards)
 			{
 				if (chkCard.Status == Card.CardStatus.Activated)
 				{
-					isOtherCardActivated = false;
+					noCardActivated = false;
 					break;
 				}
 			}
-			if (isOtherCardActivated)
+			if (noCardActivated)
 			{
 				// The active card takes over the group. The directly assigned group and the
 				// pending assigned card are cleared.

@@ -121,29 +121,29 @@ namespace DRATEVEL
 				throw new SNException(SNException.Modules.Cards, SNException.ErrorCodes.CardExpired);
 			}
 
-			int temp;
+			int cell;
 			using (RandomNumberGenerator rand = new RNGCryptoServiceProvider())
 			{
-				temp = NextCell(rand, CurrentCard.Matrix.Cells);
+				cell = NextCell(rand, CurrentCard.Matrix.Cells);
 
 				// With a login limit, draws repeat until an unused cell is claimed; without one, a
 				// used cell may be issued again and AddLogin just returns false.
 				if (LoginsRemaining().HasValue)
 				{
-					while (AddLogin(temp) == false)
+					while (AddLogin(cell) == false)
 					{
-						temp = NextCell(rand, CurrentCard.Matrix.Cells);
+						cell = NextCell(rand, CurrentCard.Matrix.Cells);
 					}
 				}
 				else
 				{
-					AddLogin(temp);
+					AddLogin(cell);
 				}
 			}
 
 			// Cells are numbered row by row, e.g. with 5 columns cell 12 gives column 2, row 2.
-			column = temp % CurrentCard.Matrix.Columns;
-			row = temp / CurrentCard.Matrix.Columns;
+			column = cell % CurrentCard.Matrix.Columns;
+			row = cell / CurrentCard.Matrix.Columns;
 		}
 
 		/// <summary>
@@ -226,8 +226,7 @@ namespace DRATEVEL
 			}
 			else
 			{
-				TimeSpan span = CurrentCard.Activated.AddDays(MaxTimePeriod).Subtract(DateTime.Now);
-				return span;
+				return CurrentCard.Activated.AddDays(MaxTimePeriod).Subtract(DateTime.Now);
 			}
 		}
 

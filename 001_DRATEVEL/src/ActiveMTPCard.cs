@@ -44,8 +44,7 @@ namespace DRATEVEL
         }
         public override void ChangePassword(SNAPI Dratevel, ADUser user)
         {
-            string currentPassword = GetPassword();
-            user.SetPassword(currentPassword);
+            user.SetPassword(GetPassword());
         }
         /// <summary>
         /// Picks a new cell and sets the user's password to it when no password was set yet or it

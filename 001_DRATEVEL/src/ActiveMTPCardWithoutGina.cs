@@ -113,8 +113,7 @@ namespace DRATEVEL
 			ADUser user)
 		{
 			Dratevel.ActiveCardsManager.IncrementCurrentRow(this);
-			string pwd = GetPassword();
-			user.SetPassword(pwd);
+			user.SetPassword(GetPassword());
 		}
 
 		/// <summary>

@@ -59,8 +59,7 @@ namespace DRATEVEL
         
         protected void DrawBackgroundImage(string Filename)
         {
-            string predefinedBackground = Filename;
-            Image image = GetImage(PrintTemplatesFolder + Path.DirectorySeparatorChar + predefinedBackground);
+            Image image = GetImage(PrintTemplatesFolder + Path.DirectorySeparatorChar + Filename);
 
             if (image == null)
             {
@@ -75,17 +74,12 @@ namespace DRATEVEL
                 return;
             }
 
-            int xResolution = image.Width;
-            int yResolution = image.Height;
-
             // Scale factors map image pixels to the margin rectangle. For example, a 200-wide
             // margin with a 1000-pixel image gives 0.2.
-            PrintTemplate_base.RatioX = (float)PrintTemplate_base.Margins.Width / (float)xResolution;
-            PrintTemplate_base.RatioY = (float)PrintTemplate_base.Margins.Height / (float)yResolution;
-            int x = 0;
-            int y = 0;
+            PrintTemplate_base.RatioX = (float)PrintTemplate_base.Margins.Width / (float)image.Width;
+            PrintTemplate_base.RatioY = (float)PrintTemplate_base.Margins.Height / (float)image.Height;
 
-            Rectangle rect = new Rectangle(x + PrintTemplate_base.Margins.X, y + PrintTemplate_base.Margins.Y, PrintTemplate_base.Margins.Width - x, PrintTemplate_base.Margins.Height - y);
+            Rectangle rect = new Rectangle(PrintTemplate_base.Margins.X, PrintTemplate_base.Margins.Y, PrintTemplate_base.Margins.Width, PrintTemplate_base.Margins.Height);
             Canvas.DrawImage(image, rect);
 
         }

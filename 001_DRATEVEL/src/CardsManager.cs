@@ -58,7 +58,7 @@ namespace DRATEVEL
 
         protected Card CreateCard(SNTableRecord record)
         {
-            Card card = new Card(
+            return new Card(
                 Dratevel,
                 record["id_card"].ToInt(),
                 record["id_user"].ToByteArray(),
@@ -71,8 +71,6 @@ namespace DRATEVEL
                 record["activated"].ToDateTime(),
                 record["expired"].ToDateTime(),
                 record["printed_count"].ToInt(), new BasicDratevelPasswordMatrix());
-
-            return card;
         }
 
         private SNTableRecord GetTableRecord(int id)
@@ -292,24 +290,24 @@ namespace DRATEVEL
 
         public Card GetAssignedCard(ADUser user)
         {
-            bool break_flag;
+            bool sameSid;
             int j;
             foreach (Card card in Cards)
             {
                 if (user.SID.Length == card.IdUser.Length)
                 {
-                    break_flag = true;
+                    sameSid = true;
                     for (j = 0; j < user.SID.Length; j++)
                     {
                         if (user.SID[j] != card.IdUser[j])
                         {
-                            break_flag = false;
+                            sameSid = false;
                             break;
                         }
                     }
                     // Returns only a card in Assigned status. An Activated card for the same user
                     // is skipped, so this yields null once the card is activated.
-                    if (break_flag && card.Status == Card.CardStatus.Assigned)
+                    if (sameSid && card.Status == Card.CardStatus.Assigned)
                         return card;
                 }
             }
@@ -420,15 +418,15 @@ namespace DRATEVEL
             if (values[0] == "OK")
             {
                 int id = Convert.ToInt32(values[1]);
-                string text1 = values[2];
+                string matrixContent = values[2];
                 // Strips the first and last character of each field. A field shorter than two
                 // characters throws here.
-                text1 = text1.Substring(1, text1.Length - 2);
-                string text2 = values[3];
-                text2 = text2.Substring(1, text2.Length - 2);
+                matrixContent = matrixContent.Substring(1, matrixContent.Length - 2);
+                string secureCode = values[3];
+                secureCode = secureCode.Substring(1, secureCode.Length - 2);
 
-                Card card = new Card(Dratevel, id, new byte[0], text1,
-                text2, "SecureLogin my PC",
+                Card card = new Card(Dratevel, id, new byte[0], matrixContent,
+                secureCode, "SecureLogin my PC",
                 Card.CardStatus.Imported, DateTime.Now, Database.NullDateTime(),
                 Database.NullDateTime(), Database.NullDateTime(), 0, new BasicDratevelPasswordMatrix());
                 Import(card);

@@ -34,11 +34,7 @@ namespace DRATEVEL {
         private SqlDataReader ExecuteProcedure(DatabaseProcedure proc,
                                                     SqlCommand sqlCommand,
                                                     params IDbDataParameter[] pars) {
-            SqlDataReader reader = null;
-
-            reader = proc.Execute(sqlCommand, pars);
-
-            return reader;
+            return proc.Execute(sqlCommand, pars);
         }
 
         /// <summary>
@@ -149,9 +145,7 @@ namespace DRATEVEL {
         }
 
         protected void StartTransaction() {
-            SqlTransaction transaction =
-                this._dbconnection.BeginTransaction();
-            this._sqlCommand.Transaction = transaction;
+            this._sqlCommand.Transaction = this._dbconnection.BeginTransaction();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace DRATEVEL {
                                  bool IgnoreException,
                                  params object[] pars) {
             try {
-                sqlCommand.CommandText = GetDropTableCommand();
+                sqlCommand.CommandText = GetDropProcedureCommand();
                 sqlCommand.ExecuteNonQuery();
             } catch (Exception e) {
                 if (!IgnoreException) {
@@ -92,7 +92,7 @@ namespace DRATEVEL {
                 for (int i = 0; i < Parameters.Length; i++) {
                     // Every parameter but the last gets a trailing comma.
                     str += ProcedureParameterHeader(
-                        (DBColumn)Parameters.GetValue(i),
+                        Parameters[i],
                         i != Parameters.Length - 1
                         );
                 }
@@ -103,7 +103,7 @@ namespace DRATEVEL {
             return (str + EndProcedureHeader());
         }
 
-        protected string GetDropTableCommand() {
+        protected string GetDropProcedureCommand() {
             return "DROP PROCEDURE " + Name + ";";
         }
 

@@ -277,8 +277,7 @@ namespace DRATEVEL
         /// </summary>
         protected void DrawText(Graphics g, string Text, bool Selected)
         {
-            Point position = this.Position;
-            int LeftPosition = position.X;
+            int LeftPosition = this.Position.X;
             int TopPosition = this.Position.Y;
             LeftPosition = Margins.X + Convert.ToInt32(Convert.ToSingle(LeftPosition) * PrintTemplate_base.RatioX);
             TopPosition = Margins.Y + Convert.ToInt32(Convert.ToSingle(TopPosition) * PrintTemplate_base.RatioY);
@@ -290,13 +289,12 @@ namespace DRATEVEL
             if (FontHeight < 1) FontHeight = 1;
             Font FileFont = new Font(Font.FontName, FontHeight);
             SolidBrush brush = new SolidBrush(Font.Color);
-            System.Drawing.Drawing2D.Matrix x = new System.Drawing.Drawing2D.Matrix();
-            x.RotateAt(Font.Rotation, new Point(LeftPosition, TopPosition));
-            g.Transform = x;
+            System.Drawing.Drawing2D.Matrix rotation = new System.Drawing.Drawing2D.Matrix();
+            rotation.RotateAt(Font.Rotation, new Point(LeftPosition, TopPosition));
+            g.Transform = rotation;
             g.DrawString(Text, FileFont, brush, LeftPosition, TopPosition);
             if (Selected)
             {
-                System.String fontStr = FileFont.ToString();
                 using (Pen pen = GetSelectedItemPen())
                 {
                     g.DrawRectangle(pen, new Rectangle(new Point(LeftPosition, TopPosition), g.MeasureString(Text, FileFont).ToSize()));
@@ -394,9 +392,7 @@ namespace DRATEVEL
 
         public override void Render(Graphics g, Card CardToPrint, bool selected)
         {
-            string FileName = ImageName;
-
-            Image ToPrint = CardRenderer.GetImage(PrintTemplatesFolder + Path.DirectorySeparatorChar + FileName);
+            Image ToPrint = CardRenderer.GetImage(PrintTemplatesFolder + Path.DirectorySeparatorChar + ImageName);
 
             int Width = Convert.ToInt32(Size.Width * PrintTemplate_base.RatioX);
             int Height = Convert.ToInt32(Size.Height * PrintTemplate_base.RatioY);
@@ -494,10 +490,10 @@ namespace DRATEVEL
                 string drawString = CardToPrint.PasswordMatrix.Content[ii].ToString();
                 int x = (int)((ii % CardToPrint.Matrix.Columns) * OffsetXSize + LeftPosition);
                 int y = (int)((ii / CardToPrint.Matrix.Columns) * OffsetYSize + TopPosition);
-                System.Drawing.Drawing2D.Matrix a = new System.Drawing.Drawing2D.Matrix();
+                System.Drawing.Drawing2D.Matrix rotation = new System.Drawing.Drawing2D.Matrix();
                 // The pivot is the cell centre.
-                a.RotateAt(Font.Rotation, new Point(x + Width / 2, y + Height / 2));
-                g.Transform = a;
+                rotation.RotateAt(Font.Rotation, new Point(x + Width / 2, y + Height / 2));
+                g.Transform = rotation;
                 g.DrawString(drawString, FileFont, brush, new Rectangle(x, y, Width, Height), format);
                 g.ResetTransform();
             }

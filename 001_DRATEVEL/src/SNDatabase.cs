@@ -79,10 +79,10 @@ namespace DRATEVEL
 		public static bool IsIPAddress(string str)
 		{
 			string[] splitValues = str.Split(':');
-			System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"^([01]?\d\d?|2[0-4]\d|25[0-5])\.([01]?\d\d?|2[0-4]\d|25[0-5])\.([01]?\d\d?|2[0-4]\d|25[0-5])\.([01]?\d\d?|2[0-4]\d|25[0-5])$");
-			System.Text.RegularExpressions.Regex reg2 = new System.Text.RegularExpressions.Regex(@"\d");
+			System.Text.RegularExpressions.Regex ipAddressRegex = new System.Text.RegularExpressions.Regex(@"^([01]?\d\d?|2[0-4]\d|25[0-5])\.([01]?\d\d?|2[0-4]\d|25[0-5])\.([01]?\d\d?|2[0-4]\d|25[0-5])\.([01]?\d\d?|2[0-4]\d|25[0-5])$");
+			System.Text.RegularExpressions.Regex portRegex = new System.Text.RegularExpressions.Regex(@"\d");
 
-			return (splitValues.Length == 2 && (reg.IsMatch(splitValues[0])) && (reg2.IsMatch(splitValues[1])));
+			return (splitValues.Length == 2 && (ipAddressRegex.IsMatch(splitValues[0])) && (portRegex.IsMatch(splitValues[1])));
 		}
 
 		public void BeginTransaction()
@@ -165,8 +165,7 @@ namespace DRATEVEL
 
 		public List<Dictionary<string, object>> Execute(String sqlText)
 		{
-			OleDbCommand dbCommand = new OleDbCommand(sqlText);
-			return Execute(dbCommand);
+			return Execute(new OleDbCommand(sqlText));
 		}
 		#endregion
 	}

@@ -178,8 +178,7 @@ namespace DRATEVEL
 					return Cryptography.Decrypt(value.ToString(), "", DataProtectionScope.LocalMachine);
 
 				case SNTableColumn.Type.CryptedInt:
-					string temp = Cryptography.Decrypt(value.ToString(), "", DataProtectionScope.LocalMachine);
-					return Convert.ToInt32(temp);
+					return Convert.ToInt32(Cryptography.Decrypt(value.ToString(), "", DataProtectionScope.LocalMachine));
 
 				case SNTableColumn.Type.ByteArray:
 					return Convert.FromBase64String(value is DBNull ? "" : (string)value);

@@ -180,21 +180,18 @@ namespace DRATEVEL
             if (DBSecurityOTPGroups == null)
                 DBSecurityOTPGroups = new SNDataCollection();
 
-            SecurityGroup user;
-
             foreach (SNTableRecord record in DBSecurityGroups)
             {
                 if (record["id_securitygroup"].ToInt() == securityGroup_id)
                 {
-                    user = CreateSecurityGroup(record);
-                    return user;
+                    return CreateSecurityGroup(record);
                 }
             }
             // On a cache miss the group is read from the database, and LoadRestSecurityGroup adds
             // it and its detail row to the caches.
-            SNDataCollection userRecords = Dratevel.DBTables.SecurityGroups.Select("id_securitygroup=" + securityGroup_id);
-            if (userRecords.Count > 0)
-                return LoadRestSecurityGroup(userRecords[0]);
+            SNDataCollection groupRecords = Dratevel.DBTables.SecurityGroups.Select("id_securitygroup=" + securityGroup_id);
+            if (groupRecords.Count > 0)
+                return LoadRestSecurityGroup(groupRecords[0]);
             else
                 return null;
         }
@@ -274,11 +271,11 @@ namespace DRATEVEL
 
         public void UpdateSecurityGroup(SecurityGroup group)
         {
-            SNTableRecord record1 = null;
-            SNTableRecord record = GetTableRecord(group.IdSecurityGroup, group.CardType, ref record1);
+            SNTableRecord detailRecord = null;
+            SNTableRecord record = GetTableRecord(group.IdSecurityGroup, group.CardType, ref detailRecord);
             if (record != null)
             {
-                UpdateSecurityGroup(record, record1, group);
+                UpdateSecurityGroup(record, detailRecord, group);
 
             }
             else
@@ -295,42 +292,42 @@ namespace DRATEVEL
             // unsaved records stay in the collections.
             DBSecurityGroups.Add(record);
 
-            SNTableRecord record1 = null;
+            SNTableRecord detailRecord = null;
 
             switch (group.CardType)
             {
                 case SecurityGroup.TypeOfCard.MTP_GINA:
 
-                    record1 = Dratevel.DBTables.SecurityMTPGroups.NewRecord();
-                    DBSecurityMTPGroups.Add(record1);
+                    detailRecord = Dratevel.DBTables.SecurityMTPGroups.NewRecord();
+                    DBSecurityMTPGroups.Add(detailRecord);
                     break;
 
                 case SecurityGroup.TypeOfCard.OTP_GINA:
-                    record1 = Dratevel.DBTables.SecurityOTPGroups.NewRecord();
-                    DBSecurityOTPGroups.Add(record1);
+                    detailRecord = Dratevel.DBTables.SecurityOTPGroups.NewRecord();
+                    DBSecurityOTPGroups.Add(detailRecord);
                     break;
             }
             // card_type decides which detail table CreateSecurityGroup(record) looks in later.
             record["card_type"].Value = group.CardType;
-            UpdateSecurityGroup(record, record1, group);
+            UpdateSecurityGroup(record, detailRecord, group);
         }
 
         public void DeleteSecurityGroup(SecurityGroup group)
         {
-            SNTableRecord record1 = null;
-            SNTableRecord record = GetTableRecord(group.IdSecurityGroup, group.CardType, ref record1);
+            SNTableRecord detailRecord = null;
+            SNTableRecord record = GetTableRecord(group.IdSecurityGroup, group.CardType, ref detailRecord);
             // The detail row is deleted before the main row; each is removed only if it was found.
-            if (record1 != null)
+            if (detailRecord != null)
             {
-                record1.Delete();
+                detailRecord.Delete();
                 switch (group.CardType)
                 {
                     case SecurityGroup.TypeOfCard.MTP_GINA:
-                        DBSecurityMTPGroups.Remove(record1);
+                        DBSecurityMTPGroups.Remove(detailRecord);
                         break;
 
                     case SecurityGroup.TypeOfCard.OTP_GINA:
-                        DBSecurityOTPGroups.Remove(record1);
+                        DBSecurityOTPGroups.Remove(detailRecord);
                         break;
                 }
             }
@@ -351,10 +348,10 @@ namespace DRATEVEL
             List<SecurityGroup> groups = GetAllSecurityGroups();
             // A user's personal group is found by the name "SG_" followed by the Base64 SID. This
             // reloads every group on each call.
-            string suffix = "SG_" + Convert.ToBase64String(user.SID);
+            string groupName = "SG_" + Convert.ToBase64String(user.SID);
             foreach (SecurityGroup group in groups)
             {
-                if (group.Name == suffix)
+                if (group.Name == groupName)
                     return group;
             }
 

@@ -30,7 +30,7 @@ namespace DRATEVEL
 		{
 			_logFilePath = FileName ;
 
-			StreamReader Sfs;
+			StreamReader reader;
 			ArrayList LogFileLines = new ArrayList(); LogFileLines.Clear();
 
 			// File.Copy without overwrite throws if the target exists, so a leftover copy is
@@ -39,13 +39,13 @@ namespace DRATEVEL
 				File.Delete(_logFilePath + ".foo") ; 
 			File.Copy(_logFilePath, _logFilePath + ".foo") ; 
 
-			Sfs = File.OpenText(_logFilePath + ".foo");
+			reader = File.OpenText(_logFilePath + ".foo");
 			string line = "";
-			while ((line = Sfs.ReadLine()) != null)
+			while ((line = reader.ReadLine()) != null)
 			{
 				LogFileLines.Add(line);
 			}
-			Sfs.Close();
+			reader.Close();
 			
 			LoadItems(LogFileLines);
 		}

@@ -34,12 +34,12 @@ namespace DRATEVEL
             this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.treeView = new System.Windows.Forms.TreeView();
             this.logsListBox = new System.Windows.Forms.ListBox();
-            System.Windows.Forms.GroupBox groupBox1;
+            System.Windows.Forms.GroupBox DetailsGroupBox;
             this.ViewLogListBox = new System.Windows.Forms.ListBox();
             LogGroupBox = new System.Windows.Forms.GroupBox();
-            groupBox1 = new System.Windows.Forms.GroupBox();
+            DetailsGroupBox = new System.Windows.Forms.GroupBox();
             LogGroupBox.SuspendLayout();
-            groupBox1.SuspendLayout();
+            DetailsGroupBox.SuspendLayout();
             this.ViewLogSplit.Panel1.SuspendLayout();
             this.ViewLogSplit.Panel2.SuspendLayout();
             this.ViewLogSplit.SuspendLayout();
@@ -80,17 +80,17 @@ namespace DRATEVEL
             this.logsListBox.SelectedIndexChanged += new System.EventHandler(this.logsListBox_SelectedIndexChanged);
             this.logsListBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.logsListBox_KeyPress);
             // 
-            // groupBox1
+            // DetailsGroupBox
             // 
-            groupBox1.Controls.Add(this.logsListBox);
-            groupBox1.Controls.Add(this.ViewLogListBox);
-            groupBox1.Dock = System.Windows.Forms.DockStyle.Fill;
-            groupBox1.Location = new System.Drawing.Point(0, 0);
-            groupBox1.Name = "DetailsGroupBox";
-            groupBox1.Size = new System.Drawing.Size(375, 346);
-            groupBox1.TabIndex = 0;
-            groupBox1.TabStop = false;
-            groupBox1.Text = "Details...";
+            DetailsGroupBox.Controls.Add(this.logsListBox);
+            DetailsGroupBox.Controls.Add(this.ViewLogListBox);
+            DetailsGroupBox.Dock = System.Windows.Forms.DockStyle.Fill;
+            DetailsGroupBox.Location = new System.Drawing.Point(0, 0);
+            DetailsGroupBox.Name = "DetailsGroupBox";
+            DetailsGroupBox.Size = new System.Drawing.Size(375, 346);
+            DetailsGroupBox.TabIndex = 0;
+            DetailsGroupBox.TabStop = false;
+            DetailsGroupBox.Text = "Details...";
             // 
             // ViewLogListBox
             // 
@@ -102,9 +102,9 @@ namespace DRATEVEL
             this.ViewLogListBox.Name = "ViewLogListBox";
             this.ViewLogListBox.Size = new System.Drawing.Size(369, 327);
             this.ViewLogListBox.TabIndex = 0;
-            this.ViewLogListBox.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.listBox1_DrawItem);
+            this.ViewLogListBox.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.ViewLogListBox_DrawItem);
             this.ViewLogListBox.SelectedIndexChanged += new System.EventHandler(this.ViewLogListBox_SelectedIndexChanged);
-            this.ViewLogListBox.DoubleClick += new System.EventHandler(this.listBox1_DoubleClick);
+            this.ViewLogListBox.DoubleClick += new System.EventHandler(this.ViewLogListBox_DoubleClick);
             this.ViewLogListBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.ViewLogListBox_KeyPress);
             // 
             // ViewLogSplit
@@ -119,7 +119,7 @@ namespace DRATEVEL
             // 
             // ViewLogSplit.Panel2
             // 
-            this.ViewLogSplit.Panel2.Controls.Add(groupBox1);
+            this.ViewLogSplit.Panel2.Controls.Add(DetailsGroupBox);
             this.ViewLogSplit.Size = new System.Drawing.Size(566, 346);
             this.ViewLogSplit.SplitterDistance = 187;
             this.ViewLogSplit.TabIndex = 0;
@@ -145,7 +145,7 @@ namespace DRATEVEL
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ViewLogForm_FormClosed);
             this.Load += new System.EventHandler(this.ViewLogForm_Load);
             LogGroupBox.ResumeLayout(false);
-            groupBox1.ResumeLayout(false);
+            DetailsGroupBox.ResumeLayout(false);
             this.ViewLogSplit.Panel1.ResumeLayout(false);
             this.ViewLogSplit.Panel2.ResumeLayout(false);
             this.ViewLogSplit.ResumeLayout(false);

@@ -78,7 +78,7 @@ namespace DRATEVEL
             SaveDialogProperties();
         }
 
-        private void listBox1_DrawItem(object sender, DrawItemEventArgs e)
+        private void ViewLogListBox_DrawItem(object sender, DrawItemEventArgs e)
         {
 
             // With OwnerDrawFixed every row has one height, so it is kept equal to the font height
@@ -141,8 +141,8 @@ namespace DRATEVEL
 
             // Specifies the background color of the item.
 
-            Brush myBrush = new SolidBrush(BackgroundColor);
-            Brush myBrush2 = new SolidBrush(TextColor);
+            Brush backgroundBrush = new SolidBrush(BackgroundColor);
+            Brush textBrush = new SolidBrush(TextColor);
 
             if (item.IsException())
             {
@@ -160,10 +160,10 @@ namespace DRATEVEL
                 LogEntryString += " (double click for details)";
             }
 
-            e.Graphics.FillRectangle(myBrush, e.Bounds);
-            e.Graphics.DrawString(LogEntryString, e.Font, myBrush2, e.Bounds, StringFormat.GenericDefault);
-            myBrush.Dispose();
-            myBrush2.Dispose();
+            e.Graphics.FillRectangle(backgroundBrush, e.Bounds);
+            e.Graphics.DrawString(LogEntryString, e.Font, textBrush, e.Bounds, StringFormat.GenericDefault);
+            backgroundBrush.Dispose();
+            textBrush.Dispose();
             e.DrawFocusRectangle();
         }
 
@@ -186,7 +186,7 @@ namespace DRATEVEL
             }
         }
 
-        private void listBox1_DoubleClick(object sender, EventArgs e)
+        private void ViewLogListBox_DoubleClick(object sender, EventArgs e)
         {
 
             if (ViewLogListBox.SelectedIndex < 0)
@@ -263,7 +263,7 @@ namespace DRATEVEL
                 if (ViewLogListBox.SelectedIndex != -1)
                 {
                     // Enter reuses the double-click handler, so the two have the same effect.
-                    this.listBox1_DoubleClick(sender, e);
+                    this.ViewLogListBox_DoubleClick(sender, e);
                 }
                 // Enter is marked handled even when no entry is selected.
                 e.Handled = true;

@@ -48,10 +48,10 @@ namespace DRATEVEL
 		{
 			int i = 0;
 
-			ArrayList arrlist;
+			ArrayList lines;
             TraceLogFileItem item;
-            arrlist = new ArrayList(message.Split('\n'));
-			item = new TraceLogFileItem(arrlist, ref i);
+            lines = new ArrayList(message.Split('\n'));
+			item = new TraceLogFileItem(lines, ref i);
 			Console.Write(item.Time + ": ");
             if (item.Type == TraceLogFileItem.ItemType.Error && item.IsException())
             {
@@ -62,9 +62,9 @@ namespace DRATEVEL
             {
                 Console.WriteLine();
             }
-			foreach (string j in item.Content)
+			foreach (string line in item.Content)
 			{
-				Console.WriteLine(j);
+				Console.WriteLine(line);
 			}
 		}
 		private static void _DoTrace(TraceType traceType,string message)
