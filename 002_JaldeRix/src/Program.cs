@@ -42,13 +42,10 @@ namespace JaldeRix
 
 		private static string GetServicePath()
 		{
-			string servicePath;
 			string executingAssemblyPath = Assembly.GetExecutingAssembly().Location;
 			string executingAssemblyName = Path.GetFileName(executingAssemblyPath);
 
-			servicePath = executingAssemblyPath.Substring(0, executingAssemblyPath.Length - executingAssemblyName.Length);
-
-			return servicePath;
+			return executingAssemblyPath.Substring(0, executingAssemblyPath.Length - executingAssemblyName.Length);
 		}
 
 		/// <summary>

@@ -56,7 +56,7 @@ namespace JaldeRix
 		{
 			DRATEVEL.Debug.Write("ERROR: Result: " + errorCode + "; message: " + errorMessage);
 			result.Clear();
-			result["Result"] = (int) errorCode;
+			result["Result"] = errorCode;
 
 			result["ErrorMessage"] = errorMessage;
 		}
@@ -111,11 +111,11 @@ namespace JaldeRix
 			if (e is SNException)
 			{
 				message = i18n.GetText(message, i18n.GetLanguage(language));
-				this.AddErrorToHashtable((int)(e as SNException).ErrorCode, message.ToString(), result);
+				this.AddErrorToHashtable((int)(e as SNException).ErrorCode, message, result);
 			}
 			else
 			{
-				this.AddErrorToHashtable((int)(1), message.ToString(), result);
+				this.AddErrorToHashtable((int)Result.Error, message, result);
 			}
 		}
 
