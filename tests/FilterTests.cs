@@ -49,7 +49,7 @@ namespace Security.Tests
 				Assert.False(filters.Filter(alice));
 
 				filters.Clear();
-				filters.Add("hidden", new ADHiddenUser());
+				filters.Add("hidden", new ADFilterHiddenUser());
 				ADUser carol = ADUser.GetUserLDAP(folder.Dratevel, "carol");
 				carol.Hide();
 				Assert.False(filters.Filter(carol));

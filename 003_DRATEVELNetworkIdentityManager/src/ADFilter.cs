@@ -39,8 +39,8 @@ namespace DRATEVEL.NetworkIdentityManager
     }
 
     /// <summary>
-    /// Wraps the ADFilterActiveCard.Type so a combo box can show one item per active-card filter
-    /// choice; Name gives the translated label.
+    /// Filters users by their active card: any active card, no active card, or no filtering at
+    /// all.
     /// </summary>
     class ADFilterActiveCard : ADFilter
     {

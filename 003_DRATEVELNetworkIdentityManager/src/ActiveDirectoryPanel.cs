@@ -90,11 +90,10 @@ namespace DRATEVEL.NetworkIdentityManager
 		/// </summary>
 		public void AddUserItem(ADUser user)
 		{
-			ADUser adUser = user;
 			// Rows alternate starting with highlight: the first row (count 0) is highlight, the
 			// second normal, and so on.
-			int type = (UserItems.Count % 2 != 0) ? (int)UserItem.eItemType.normal : (int)UserItem.eItemType.highlight;
-			UserItem item = new UserItem(adUser, (UserItem.eItemType) type);
+			UserItem.eItemType type = (UserItems.Count % 2 != 0) ? UserItem.eItemType.normal : UserItem.eItemType.highlight;
+			UserItem item = new UserItem(user, type);
 
 			// Rows are stacked by index, so every UserItem is assumed to share the new item's
 			// height.

@@ -3,7 +3,7 @@ namespace DRATEVEL.NetworkIdentityManager
     /// <summary>
     /// Hides users for whom IsHidden returns true; non-user items pass.
     /// </summary>
-    class ADHiddenUser : ADFilter
+    class ADFilterHiddenUser : ADFilter
     {
         /// <summary>
         /// Filter out VIPs / hidden accounts
