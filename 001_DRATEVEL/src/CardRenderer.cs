@@ -79,8 +79,7 @@ namespace DRATEVEL
             PrintTemplate_base.RatioX = (float)PrintTemplate_base.Margins.Width / (float)image.Width;
             PrintTemplate_base.RatioY = (float)PrintTemplate_base.Margins.Height / (float)image.Height;
 
-            Rectangle rect = new Rectangle(PrintTemplate_base.Margins.X, PrintTemplate_base.Margins.Y, PrintTemplate_base.Margins.Width, PrintTemplate_base.Margins.Height);
-            Canvas.DrawImage(image, rect);
+            Canvas.DrawImage(image, PrintTemplate_base.Margins);
 
         }
 
